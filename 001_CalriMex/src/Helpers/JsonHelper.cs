@@ -1,0 +1,14 @@
+using Newtonsoft.Json;
+using System.Net.Http;
+using System.Text;
+
+namespace CalriMex.Helpers
+{
+    public static class JsonHelper
+    {
+        public static StringContent Serializar(object entidad)
+        {
+            return new StringContent(JsonConvert.SerializeObject(entidad), Encoding.UTF8, "application/json");
+        }
+    }
+}

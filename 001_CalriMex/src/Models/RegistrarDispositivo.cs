@@ -1,0 +1,8 @@
+namespace CalriMex.Models
+{
+    public class RegistrarDispositivo
+    {
+        public string NombreDispositivo { get; set; }
+        public int IdUsuario { get; set; }
+    }
+}
