@@ -7,7 +7,7 @@ namespace CalriMex.Helpers
     public static class Encrypt
 	{
 		// TripleDES an Encrypt method
-		public static String EncryptKey(string cadena)
+		public static String EncryptKey(this string cadena)
 		{
 			string key = "YOUR_ENCRYPTION_KEY"; // Llave secreta
 			byte[] arrayKey;

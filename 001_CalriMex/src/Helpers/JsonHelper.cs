@@ -6,7 +6,7 @@ namespace CalriMex.Helpers
 {
     public static class JsonHelper
     {
-        public static StringContent Serializar(object entidad)
+        public static StringContent Serializar(this object entidad)
         {
             return new StringContent(JsonConvert.SerializeObject(entidad), Encoding.UTF8, "application/json");
         }

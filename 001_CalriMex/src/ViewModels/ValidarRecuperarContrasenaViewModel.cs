@@ -50,7 +50,7 @@ namespace CalriMex.ViewModels
 
         public async Task<bool> RenovarCodigo()
         {
-            var email = SesionHelper.GetObject<string>("CorreoValidar", string.Empty);
+            var email = SesionHelper.GetObject("CorreoValidar", string.Empty);
             var rsp = await rest.GetAsync(Urls.RenovarToken+"?email="+Uri.EscapeDataString(email ?? string.Empty));
             if (rsp.StatusCode.Equals(HttpStatusCode.OK))
             {

@@ -2,7 +2,6 @@ using Android.OS;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 using CalriMex.Helpers;
-using CalriMex.Repository;
 using CalriMex.ViewModels;
 using System;
 using System.Collections.Generic;

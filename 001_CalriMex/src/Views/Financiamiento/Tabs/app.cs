@@ -6,7 +6,6 @@ using System.Reflection;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Newtonsoft.Json;
-using CalriMex.Views.Financiamiento.Tabs;
 using CalriMex.ViewModels;
 using CalriMex.Models;
 using CalriMex.Helpers;
@@ -16,13 +15,6 @@ using Xamarin.Essentials;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms;
 
-namespace CalriMex.Views.Financiamiento.Tabs
-{
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class Simulador : ContentPage
-    {
-    }
-}
 namespace CalriMex.ViewModels
 {
     public class CambiarContrasenaViewModel : BaseViewModel
