@@ -2,7 +2,7 @@ namespace CalriMex.Helpers
 {
     public static class Urls
     {
-        private const string BaseURL = "https://servicios-clientes.example";
+        private static readonly string BaseURL = System.Environment.GetEnvironmentVariable("CALRIMEX_BASE_URL") ?? "https://servicios-clientes.example";
 
         public static string Login = BaseURL + "/dalvobex/usuario/logincliente";
 
