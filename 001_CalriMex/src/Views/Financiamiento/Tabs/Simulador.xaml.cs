@@ -53,7 +53,7 @@ namespace CalriMex.Views.Financiamiento.Tabs
 
         private void InitializeComponent()
         {
-            string Fuente = (string)Application.Current.Resources["FontNimbus"];
+            string Fuente = (OnPlatform<string>)Application.Current.Resources["FontNimbus"];
             Color AzulOscuro = Color.FromHex("#003660");
             Color GrisClaro = Color.FromHex("#EAEBED");
 
