@@ -25,12 +25,12 @@ namespace CalriMex.Device
         public static int Main()
         {
             Console.OutputEncoding = System.Text.Encoding.UTF8;
-            Thread.CurrentThread.CurrentCulture = Thread.CurrentThread.CurrentUICulture = System.Globalization.CultureInfo.InvariantCulture;
+            // The phone's language: Spanish (Peru).
+            System.Globalization.CultureInfo.DefaultThreadCurrentCulture = System.Globalization.CultureInfo.DefaultThreadCurrentUICulture = new System.Globalization.CultureInfo("es-PE");
             ContarPeticionesHttp();
             hilo = new HiloPrincipal();
             hilo.Send(_ =>
             {
-                Thread.CurrentThread.CurrentCulture = Thread.CurrentThread.CurrentUICulture = System.Globalization.CultureInfo.InvariantCulture;
                 MessagingCenter.Subscribe<Page, AlertArguments>(typeof(Program), "Xamarin.SendAlert", (pagina, alerta) => Pantalla.Alertas.Add(alerta));
                 var actividad = Assembly.Load("CalriMex.Droid").GetTypes().First(t =>
                     t.GetCustomAttribute<Android.App.ActivityAttribute>()?.MainLauncher == true);
@@ -58,7 +58,17 @@ namespace CalriMex.Device
                 else
                 {
                     string respuesta = null;
-                    hilo.Send(_ => respuesta = Comandos.Ejecutar(partes[0], partes.ElementAtOrDefault(1) ?? string.Empty), null);
+                    hilo.Send(_ =>
+                    {
+                        try
+                        {
+                            respuesta = Comandos.Ejecutar(partes[0], partes.ElementAtOrDefault(1) ?? string.Empty);
+                        }
+                        catch (Exception ex)
+                        {
+                            Console.Error.WriteLine("FATAL EXCEPTION: main " + ex);
+                        }
+                    }, null);
                     if (respuesta != null)
                         Console.WriteLine(respuesta);
                 }
@@ -180,7 +190,8 @@ namespace CalriMex.Device
                 pagina.SendAppearing();
                 cambio = true;
             }
-            foreach (var elemento in Visibles(Hoja).Concat(Popups.SelectMany(Visibles)))
+            // As on Android, hidden elements get their renderers too.
+            foreach (var elemento in Visibles(Hoja, true).Concat(Popups.SelectMany(p => Visibles(p, true))))
                 cambio |= Conectar(elemento);
             return cambio;
         }
@@ -213,18 +224,18 @@ namespace CalriMex.Device
 
         public static void Enfocar(VisualElement elemento, bool foco)
         {
-            var clave = (BindablePropertyKey)typeof(VisualElement).GetField("IsFocusedPropertyKey", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            var clave = (BindablePropertyKey)typeof(VisualElement).GetField("IsFocusedPropertyKey", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).GetValue(null);
             ((IVisualElementController)elemento).SetValueFromRenderer(clave, foco);
         }
 
         /// <summary>Every visible element under the given one, depth first, list items included.</summary>
-        public static IEnumerable<Element> Visibles(Element raiz)
+        public static IEnumerable<Element> Visibles(Element raiz, bool ocultos = false)
         {
-            if (raiz == null || (raiz is VisualElement v && !v.IsVisible))
+            if (raiz == null || (!ocultos && raiz is VisualElement v && !v.IsVisible))
                 yield break;
             yield return raiz;
             foreach (var hijo in Hijos(raiz))
-                foreach (var e in Visibles(hijo))
+                foreach (var e in Visibles(hijo, ocultos))
                     yield return e;
         }
 
@@ -311,7 +322,8 @@ namespace CalriMex.Device
         private static string Titulo(Page pagina) =>
             pagina == null ? "(sin pantalla)" : string.IsNullOrEmpty(pagina.Title) ? pagina.GetType().Name : pagina.Title + " (" + pagina.GetType().Name + ")";
 
-        /// <summary>The x:Name of an element, from the name scopes above it.</summary>
+        /// <summary>The x:Name of an element, from the name scopes above it, or the field of a
+        /// code-built page that holds it.</summary>
         public static string Nombre(Element elemento)
         {
             for (var e = elemento; e != null; e = e.Parent)
@@ -323,6 +335,9 @@ namespace CalriMex.Device
                     if (par.Key != null)
                         return par.Key;
                 }
+                if (e is Page pagina)
+                    return pagina.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
+                        .FirstOrDefault(f => typeof(Element).IsAssignableFrom(f.FieldType) && ReferenceEquals(f.GetValue(pagina), elemento))?.Name;
             }
             return null;
         }
