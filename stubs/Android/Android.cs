@@ -50,12 +50,7 @@ namespace Android.OS
 
     public enum BuildVersionCodes
     {
-        Q = 29,
-        R = 30,
-        S = 31,
-        SV2 = 32,
-        Tiramisu = 33,
-        UpsideDownCake = 34
+        Tiramisu = 33
     }
 
     public static class Build
@@ -122,8 +117,6 @@ namespace Android.Net
         private Uri(string texto) { this.texto = texto; }
         public static Uri Parse(string uriString) => new Uri(uriString);
         public override string ToString() => texto;
-        public override bool Equals(object obj) => obj is Uri otro && otro.texto == texto;
-        public override int GetHashCode() => texto.GetHashCode();
     }
 }
 

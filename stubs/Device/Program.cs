@@ -452,6 +452,9 @@ namespace CalriMex.Device
         public static string Ejecutar(string comando, string argumento)
         {
             var app = Application.Current;
+            // An open alert is modal, as on the phone.
+            if (Pantalla.Alertas.Count > 0 && new[] { "type", "tap", "pick", "date", "select", "tab" }.Contains(comando))
+                return "Hay una alerta abierta: answer BUTTON";
             switch (comando)
             {
                 case "type":

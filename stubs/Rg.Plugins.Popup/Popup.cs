@@ -24,11 +24,7 @@ namespace Rg.Plugins.Popup.Animations
 {
     public enum MoveAnimationOptions
     {
-        Center,
-        Left,
-        Right,
-        Top,
-        Bottom
+        Center
     }
 
     public interface IPopupAnimation

@@ -70,10 +70,7 @@ namespace Xamarin.Essentials
 
     public enum NetworkAccess
     {
-        Unknown = 0,
         None = 1,
-        Local = 2,
-        ConstrainedInternet = 3,
         Internet = 4
     }
 
@@ -88,11 +85,8 @@ namespace Xamarin.Essentials
 
     public enum PermissionStatus
     {
-        Unknown = 0,
         Denied = 1,
-        Disabled = 2,
-        Granted = 3,
-        Restricted = 4
+        Granted = 3
     }
 
     public static class Permissions

@@ -39,7 +39,7 @@ namespace CalriMex.Tests
             proceso.Start();
             proceso.StandardInput.AutoFlush = true;
             proceso.BeginErrorReadLine();
-            Pantalla = Leer();
+            Pantalla = Leer(60);
         }
 
         /// <summary>What the app wrote on the error stream (crashes, permission answers).</summary>
@@ -52,7 +52,7 @@ namespace CalriMex.Tests
         public string Enviar(string comando)
         {
             proceso.StandardInput.WriteLine(comando);
-            Pantalla = Leer();
+            Pantalla = Leer(comando.StartsWith("wait ") ? 60 + double.Parse(comando.Substring(5), System.Globalization.CultureInfo.InvariantCulture) : 60);
             Assert.DoesNotContain("FATAL EXCEPTION", Errores);
             return Pantalla;
         }
@@ -69,16 +69,19 @@ namespace CalriMex.Tests
         public string Alerta =>
             Pantalla.Split('\n').Select(l => l.TrimEnd('\r')).LastOrDefault(l => l.StartsWith("[ALERTA] "))?.Substring(9);
 
-        private string Leer()
+        private string Leer(double segundos)
         {
             var lineas = new List<string>();
             var tarea = Task.Run(() =>
             {
                 string linea;
                 while ((linea = proceso.StandardOutput.ReadLine()) != null && linea != "== fin ==")
-                    lineas.Add(linea);
+                {
+                    if (!linea.StartsWith("> "))
+                        lineas.Add(linea);
+                }
             });
-            if (!tarea.Wait(TimeSpan.FromSeconds(60)))
+            if (!tarea.Wait(TimeSpan.FromSeconds(segundos)))
                 throw new TimeoutException("The device printed no screen:\n" + string.Join("\n", lineas) + "\n" + Errores);
             return string.Join("\n", lineas);
         }
