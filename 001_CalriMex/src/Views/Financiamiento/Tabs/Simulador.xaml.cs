@@ -382,6 +382,7 @@ namespace CalriMex.Views.Financiamiento.Tabs
                         ConColor(SpanEnlazado("Financiamiento.Simbolo"), Color.Black),
                         new Span { Text = " " },
                         ConColor(SpanEnlazado("Financiamiento.TotalPagadoStr"), Color.Black),
+                        new Span { Text = " de ", TextColor = Color.Black },
                         ConColor(SpanEnlazado("Financiamiento.Simbolo"), Color.Black),
                         new Span { Text = " " },
                         ConColor(SpanEnlazado("Financiamiento.MontoFinanciamientoStr"), Color.Black),
