@@ -44,7 +44,6 @@ namespace Xamarin.Forms.Platform.Android
     {
         private readonly BlockingCollection<Action> cola = new BlockingCollection<Action>();
         private readonly Thread hilo;
-        private int enVuelo;
         private long ejecutadas;
         private volatile bool ocupado;
 
@@ -65,8 +64,6 @@ namespace Xamarin.Forms.Platform.Android
         /// <summary>How many actions have run so far.</summary>
         public long Ejecutadas => Interlocked.Read(ref ejecutadas);
 
-        /// <summary>Async-void handlers started on this thread and not yet finished.</summary>
-        public int EnVuelo => Volatile.Read(ref enVuelo);
 
         private void Ciclo()
         {
@@ -115,10 +112,6 @@ namespace Xamarin.Forms.Platform.Android
         }
 
         public override SynchronizationContext CreateCopy() => this;
-
-        public override void OperationStarted() => Interlocked.Increment(ref enVuelo);
-
-        public override void OperationCompleted() => Interlocked.Decrement(ref enVuelo);
     }
 
     internal sealed class ServiciosAndroid : IPlatformServices
