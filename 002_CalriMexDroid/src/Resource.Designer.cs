@@ -42,6 +42,16 @@ namespace CalriMex.Droid
 			public const int simulador = 2130837524;
 			public const int triangulo_blaco = 2130837525;
 			public const int triangulo_plomo = 2130837526;
+			public const int circulo_azul_para_fondos = 2130837527;
+			public const int circulo_blanco = 2130837528;
+			public const int medio = 2130837529;
+			public const int medioNeg = 2130837530;
+			public const int negativo = 2130837531;
+			public const int negativoNeg = 2130837532;
+			public const int positivo = 2130837533;
+			public const int positivoNeg = 2130837534;
+			public const int restaSigno = 2130837535;
+			public const int sumaSigno = 2130837536;
 
 			static Drawable()
 			{
