@@ -247,6 +247,26 @@ namespace CalriMex.Tests
             foreach (var fecha in fechas.Distinct())
                 s.EsperarLinea(l => l == Auditoria("Realizó una simulación a la fecha " + fecha.ToString("d", esPE)));
             EsperarCuenta(s, l => l.StartsWith(Auditoria("Realizó una simulación a la fecha ")), fechas.Count + 1);
+
+            // Marco's TCHN60001 has nothing left to fall due (both unpaid instalments are overdue): a
+            // later date never lowers the total nor counts the capital twice.
+            using var m = Dispositivo(s, "equipo-marco-01");
+            Ingresar(m, "marco.silva@correo.pe", "Marco2024x");
+            m.Enviar("select 1", "tab Simulador");
+            var totalHoy = Simular(m, hoy).Total;
+            var totalAnterior = totalHoy;
+            foreach (var fecha in new[] { hoy.AddDays(1), hoy.AddDays(30) })
+            {
+                var (saldoM, interesesM, totalM) = Simular(m, fecha);
+                Assert.Equal(saldoM + interesesM, totalM);
+                Assert.InRange(totalM, totalAnterior, totalHoy * 1.1m);
+                totalAnterior = totalM;
+            }
+
+            // The last instalment of his TCHN60002 falls due before the latest date allowed.
+            m.Enviar("tab Financiamiento", "select 2", "tab Simulador");
+            var (saldoU, interesesU, totalU) = Simular(m, hoy.AddDays(60));
+            Assert.Equal(saldoU + interesesU, totalU);
         }
 
         // --- helpers ---

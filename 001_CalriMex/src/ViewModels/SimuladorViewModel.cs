@@ -118,9 +118,9 @@ namespace CalriMex.ViewModels
             intm = (Financiamiento.TasaMora * 100);
             InteresMoratorio = intm.ToString("0,0.00", System.Globalization.CultureInfo.InvariantCulture);
             List<Cronograma> TablaCronograma = SesionHelper.GetObject<List<Cronograma>>("ListaCronograma");
-            // First instalment due on or after the chosen date, taken in date order; it is null
+            // First instalment due on or after the chosen date, taken in date order; the last one
             // when every instalment is earlier.
-            var CuotaPosterior = TablaCronograma.OrderBy(m => m.FechaPago).FirstOrDefault(m => m.FechaPago >= dateSelected);
+            var CuotaPosterior = TablaCronograma.OrderBy(m => m.FechaPago).FirstOrDefault(m => m.FechaPago >= dateSelected) ?? TablaCronograma.OrderBy(m => m.FechaPago).LastOrDefault();
 
             var responseCalculos = await rest.GetAsync(Urls.ObtenerCalculosSimulador + _financiamiento.CodigoFinanciamiento);
             
@@ -141,11 +141,11 @@ namespace CalriMex.ViewModels
                 p = default(decimal);
                 var UltimaCuotaCronograma = lCronicca.OrderBy(m => m.FechaPago).LastOrDefault();
                 // With a non-empty schedule the reference instalment is the next one due after
-                // now; with an empty schedule it falls back to the last entry stored under
-                // "ListaCronogramaUltCuota".
+                // now, or the last one when none is; with an empty schedule it falls back to the
+                // last entry stored under "ListaCronogramaUltCuota".
                 if (lCronicca.Count != 0)
                 {
-                    UltimaCuotaCronograma = lCronicca.OrderBy(m => m.FechaPago).FirstOrDefault(m => m.FechaPago > DateTime.Now);
+                    UltimaCuotaCronograma = lCronicca.OrderBy(m => m.FechaPago).FirstOrDefault(m => m.FechaPago > DateTime.Now) ?? lCronicca.OrderBy(m => m.FechaPago).LastOrDefault();
                 }
                 else
                 {
@@ -338,10 +338,10 @@ namespace CalriMex.ViewModels
                         }
 
 
-                        UltimaCuotaCronograma = lCronicca.OrderBy(m => m.FechaPago).FirstOrDefault(m => m.FechaPago > DateTime.Now);
+                        UltimaCuotaCronograma = lCronicca.OrderBy(m => m.FechaPago).FirstOrDefault(m => m.FechaPago > DateTime.Now) ?? lCronicca.OrderBy(m => m.FechaPago).LastOrDefault();
                         if (lCronicca.Count != 0)
                         {
-                            UltimaCuotaCronograma = lCronicca.OrderBy(m => m.FechaPago).FirstOrDefault(m => m.FechaPago > DateTime.Now);
+                            UltimaCuotaCronograma = lCronicca.OrderBy(m => m.FechaPago).FirstOrDefault(m => m.FechaPago > DateTime.Now) ?? lCronicca.OrderBy(m => m.FechaPago).LastOrDefault();
                         }
                         else
                         {
@@ -441,6 +441,7 @@ namespace CalriMex.ViewModels
                         fdiaselt0 = dateSelected.Subtract(Financiamiento.FechaAnterior).TotalDays;
                         formPowValTMItelt0 = Math.Pow((double)formPowValInt, fdiaselt0) - 1;
                         textbox4 = decimal.Round((totalProximaCuota - textbox5) * ((decimal)formPowValTMItelt0), 2);
+                        formPowValTMOelt0 = Math.Pow((double)formPowValIntTMO, fdiaselt0) - 1;
                         if (_FlagCalc8515.Trim() == "N")
                         {
                             textbox2 = 0;
@@ -450,7 +451,8 @@ namespace CalriMex.ViewModels
                             textbox2 = decimal.Round((totalProximaCuota - textbox5) * ((decimal)formPowValTMOelt0), 2);
                         }
                         // With no schedule the capital returned by the server is added into the
-                        // interest figure, and SaldoCapital keeps its previous value.
+                        // interest figure, so SaldoCapital shows zero.
+                        SaldoCapital = "0";
                         Intereses = (decimal.Round(calculosResult.Intereses.Value + calculosResult.SaldoCapital + textbox4 + textbox2, 2)).ToString("0,0.00", System.Globalization.CultureInfo.InvariantCulture);
 
                     }
