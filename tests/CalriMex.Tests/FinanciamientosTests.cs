@@ -206,6 +206,14 @@ namespace CalriMex.Tests
                 Assert.StartsWith("Atención | Su estado de cuenta EstadoDeCuentaTCHN10001.pdf", d.Alerta);
                 Assert.True(File.Exists(Path.Combine(d.Carpeta, "Download", "EstadoDeCuentaTCHN10001.pdf")));
             }
+
+            // With the server gone, a financing still opens on every tab and the app does not crash.
+            using (var d = IngresarAna(s))
+            {
+                s.Dispose();
+                d.Enviar("select 1", "tab Movimientos");
+                Assert.Contains("[*Cronograma*]", d.Enviar("tab Cronograma"));
+            }
         }
 
         [Fact]

@@ -134,94 +134,108 @@ namespace CalriMex.ViewModels
 
         private async void CargarCronograma()
         {
-            var codFinanciamiento = _financiamiento.CodigoFinanciamiento;
-            var resp = await rest.GetAsync(Helpers.Urls.ObtenerCronograma + codFinanciamiento);
-            if (resp.StatusCode.Equals(System.Net.HttpStatusCode.OK))
+            try
             {
-                var respContent = await resp.Content.ReadAsStringAsync();
-                this.ListaCronograma = JsonConvert.DeserializeObject<ObservableCollection<Cronograma>>(respContent);
-                var i = 0;
-                foreach (var crono in ListaCronograma)
+                var codFinanciamiento = _financiamiento.CodigoFinanciamiento;
+                var resp = await rest.GetAsync(Helpers.Urls.ObtenerCronograma + codFinanciamiento);
+                if (resp.StatusCode.Equals(System.Net.HttpStatusCode.OK))
                 {
-                    if (i == 0)
+                    var respContent = await resp.Content.ReadAsStringAsync();
+                    this.ListaCronograma = JsonConvert.DeserializeObject<ObservableCollection<Cronograma>>(respContent);
+                    var i = 0;
+                    foreach (var crono in ListaCronograma)
                     {
-                        crono.ColorFondo = "#003660";
-                        crono.ColorCirculo = "circulo_blanco.png";
-                        crono.ColorLetras = "White";
-                        crono.ColorLetrasCirculo = "#003660";
-                        crono.Simbolo = _financiamiento.Simbolo;
-                        i = 1;
+                        if (i == 0)
+                        {
+                            crono.ColorFondo = "#003660";
+                            crono.ColorCirculo = "circulo_blanco.png";
+                            crono.ColorLetras = "White";
+                            crono.ColorLetrasCirculo = "#003660";
+                            crono.Simbolo = _financiamiento.Simbolo;
+                            i = 1;
+                        }
+                        else
+                        {
+                            crono.ColorFondo = "#EAEBED";
+                            crono.ColorCirculo = "circulo_azul_para_fondos.png";
+                            crono.ColorLetras = "Black";
+                            crono.ColorLetrasCirculo = "White";
+                            crono.Simbolo = _financiamiento.Simbolo;
+                        }
+                    }
+
+                    if (_listaCronograma.Count == 0)
+                    {
+                        VerMensaje = true;
+                        VerBoton = false;
                     }
                     else
                     {
-                        crono.ColorFondo = "#EAEBED";
-                        crono.ColorCirculo = "circulo_azul_para_fondos.png";
-                        crono.ColorLetras = "Black";
-                        crono.ColorLetrasCirculo = "White";
-                        crono.Simbolo = _financiamiento.Simbolo;
+                        VerMensaje = false;
+                        VerBoton = true;
                     }
+
+                    SesionHelper.SetObject("ListaCronograma", ListaCronograma);
                 }
 
-                if (_listaCronograma.Count == 0)
-                {
-                    VerMensaje = true;
-                    VerBoton = false;
-                }
-                else
-                {
-                    VerMensaje = false;
-                    VerBoton = true;
-                }
-
-                SesionHelper.SetObject("ListaCronograma", ListaCronograma);
+                await rest.RegistrarAuditoria(Mensajes.CronogramaPagos);
             }
-
-            await rest.RegistrarAuditoria(Mensajes.CronogramaPagos);
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.Message);
+            }
         }
 
         private async void CargarCronogramaUltCuota()
         {
-            var codFinanciamiento = _financiamiento.CodigoFinanciamiento;
-            var resp = await rest.GetAsync(Helpers.Urls.ObtenerCronogramaUltCuota + codFinanciamiento);
-            if (resp.StatusCode.Equals(System.Net.HttpStatusCode.OK))
+            try
             {
-                var respContent = await resp.Content.ReadAsStringAsync();
-                this.ListaCronogramaUltCuota = JsonConvert.DeserializeObject<ObservableCollection<Cronograma>>(respContent);
-                var i = 0;
-                foreach (var crono in ListaCronogramaUltCuota)
+                var codFinanciamiento = _financiamiento.CodigoFinanciamiento;
+                var resp = await rest.GetAsync(Helpers.Urls.ObtenerCronogramaUltCuota + codFinanciamiento);
+                if (resp.StatusCode.Equals(System.Net.HttpStatusCode.OK))
                 {
-                    if (i == 0)
+                    var respContent = await resp.Content.ReadAsStringAsync();
+                    this.ListaCronogramaUltCuota = JsonConvert.DeserializeObject<ObservableCollection<Cronograma>>(respContent);
+                    var i = 0;
+                    foreach (var crono in ListaCronogramaUltCuota)
                     {
-                        crono.ColorFondo = "#003660";
-                        crono.ColorCirculo = "circulo_blanco.png";
-                        crono.ColorLetras = "White";
-                        crono.ColorLetrasCirculo = "#003660";
-                        i = 1;
+                        if (i == 0)
+                        {
+                            crono.ColorFondo = "#003660";
+                            crono.ColorCirculo = "circulo_blanco.png";
+                            crono.ColorLetras = "White";
+                            crono.ColorLetrasCirculo = "#003660";
+                            i = 1;
+                        }
+                        else
+                        {
+                            crono.ColorFondo = "#EAEBED";
+                            crono.ColorCirculo = "circulo_azul_para_fondos.png";
+                            crono.ColorLetras = "Black";
+                            crono.ColorLetrasCirculo = "White";
+                        }
+                    }
+
+                    if (_listaCronogramaUltCuota.Count == 0)
+                    {
+                        VerMensaje = true;
+                        VerBoton = false;
                     }
                     else
                     {
-                        crono.ColorFondo = "#EAEBED";
-                        crono.ColorCirculo = "circulo_azul_para_fondos.png";
-                        crono.ColorLetras = "Black";
-                        crono.ColorLetrasCirculo = "White";
+                        VerMensaje = false;
+                        VerBoton = true;
                     }
+
+                    SesionHelper.SetObject("ListaCronogramaUltCuota", ListaCronogramaUltCuota);
                 }
 
-                if (_listaCronogramaUltCuota.Count == 0)
-                {
-                    VerMensaje = true;
-                    VerBoton = false;
-                }
-                else
-                {
-                    VerMensaje = false;
-                    VerBoton = true;
-                }
-
-                SesionHelper.SetObject("ListaCronogramaUltCuota", ListaCronogramaUltCuota);
+                await rest.RegistrarAuditoria(Mensajes.UltCuotaCronograma);
             }
-
-            await rest.RegistrarAuditoria(Mensajes.UltCuotaCronograma);
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.Message);
+            }
         }
 
         public async Task GenerarPDF()
@@ -377,8 +391,15 @@ namespace CalriMex.ViewModels
 
         private async void RegistrarAuditoria()
         {
-            var rest = DependencyService.Get<IRestService>();
-            await rest.RegistrarAuditoria(Mensajes.DetalleFinanciamiento);
+            try
+            {
+                var rest = DependencyService.Get<IRestService>();
+                await rest.RegistrarAuditoria(Mensajes.DetalleFinanciamiento);
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.Message);
+            }
         }
     }
 
@@ -565,34 +586,41 @@ namespace CalriMex.ViewModels
 
         private async void CargarEstadoCuenta()
         {
-            Financiamiento = SesionHelper.GetObject<Financiamiento>("SelectedFinanciamiento");
-
-            var codFinanciamiento = Financiamiento.CodigoFinanciamiento;
-            var urlActual = Urls.ObtenerEstadoCuenta
-                .Replace("#Codigo", codFinanciamiento)
-                .Replace("#Mes", "0")
-                .Replace("#Anio", "0");
-            var resp = await rest.GetAsync(urlActual);
-            if (resp.StatusCode.Equals(System.Net.HttpStatusCode.OK))
+            try
             {
-                var respContent = await resp.Content.ReadAsStringAsync();
-                var estadoCuentaAnio = JsonConvert.DeserializeObject<EstadoCuentaAnios>(respContent);
-                this.ListaEstadoCuentas = estadoCuentaAnio.Lista;
-                this.ListaAnio = Utilitario.ListarAnios(estadoCuentaAnio.Anios);
+                Financiamiento = SesionHelper.GetObject<Financiamiento>("SelectedFinanciamiento");
 
-                if (_listaEstadoCuentas.Count == 0)
+                var codFinanciamiento = Financiamiento.CodigoFinanciamiento;
+                var urlActual = Urls.ObtenerEstadoCuenta
+                    .Replace("#Codigo", codFinanciamiento)
+                    .Replace("#Mes", "0")
+                    .Replace("#Anio", "0");
+                var resp = await rest.GetAsync(urlActual);
+                if (resp.StatusCode.Equals(System.Net.HttpStatusCode.OK))
                 {
-                    VerMensaje = true;
-                    VerBoton = false;
+                    var respContent = await resp.Content.ReadAsStringAsync();
+                    var estadoCuentaAnio = JsonConvert.DeserializeObject<EstadoCuentaAnios>(respContent);
+                    this.ListaEstadoCuentas = estadoCuentaAnio.Lista;
+                    this.ListaAnio = Utilitario.ListarAnios(estadoCuentaAnio.Anios);
+
+                    if (_listaEstadoCuentas.Count == 0)
+                    {
+                        VerMensaje = true;
+                        VerBoton = false;
+                    }
+                    else
+                    {
+                        VerMensaje = false;
+                        VerBoton = true;
+                    }
                 }
-                else
-                {
-                    VerMensaje = false;
-                    VerBoton = true;
-                }
+
+                await rest.RegistrarAuditoria(Mensajes.EstadoCuenta);
             }
-
-            await rest.RegistrarAuditoria(Mensajes.EstadoCuenta);
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.Message);
+            }
         }
 
         public async void SeleccionoMes()
