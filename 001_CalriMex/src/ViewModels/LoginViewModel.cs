@@ -81,7 +81,7 @@ namespace CalriMex.ViewModels
                 Preferences.Set("UserId", ds.IdUsuario);
                 Preferences.Set("CodigoCliente", ds.IdCliente);
                 SesionHelper.SetObject("CorreoValidar", Login.Email);
-                SesionHelper.SetObject("CodeValTime", DateTime.Now.TimeOfDay);
+                SesionHelper.SetObject("CodeValTime", DateTime.Now);
                 return 3;
             }
             else if (response.StatusCode.Equals(HttpStatusCode.Unauthorized))

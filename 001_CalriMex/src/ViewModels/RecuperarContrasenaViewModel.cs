@@ -28,13 +28,13 @@ namespace CalriMex.ViewModels
 
         public async Task<bool> SolicitarClave()
         {
-            var result = await rest.GetAsync(Urls.RenovarToken + "?email=" + _email);
+            var result = await rest.GetAsync(Urls.RenovarToken + "?email=" + Uri.EscapeDataString(_email ?? string.Empty));
             
             if (result.StatusCode.Equals(HttpStatusCode.OK))
             {
                 Preferences.Set("ValidationCode", await result.Content.ReadAsStringAsync());
                 SesionHelper.SetObject("CorreoValidar", _email);
-                SesionHelper.SetObject("CodeValTime", DateTime.Now.TimeOfDay);
+                SesionHelper.SetObject("CodeValTime", DateTime.Now);
                 return true;
             }
             else if (result.StatusCode.Equals(HttpStatusCode.NotFound))

@@ -27,8 +27,8 @@ namespace CalriMex.ViewModels
         }
         public bool ValidarCodigo()
         {
-            var codeValTime = SesionHelper.GetObject<TimeSpan>("CodeValTime");
-            var time = DateTime.Now.TimeOfDay.Subtract(codeValTime);
+            var codeValTime = SesionHelper.GetObject<DateTime>("CodeValTime");
+            var time = DateTime.Now.Subtract(codeValTime);
             var parametros = SesionHelper.GetObject<Parametros>("Parametros");
             if (time.TotalMinutes > parametros.MinutosTokenRecuperarContraseñaMovil)
             {
@@ -55,7 +55,7 @@ namespace CalriMex.ViewModels
             if (rsp.StatusCode.Equals(HttpStatusCode.OK))
             {
                 Preferences.Set("ValidationCode", await rsp.Content.ReadAsStringAsync());
-                SesionHelper.SetObject("CodeValTime", DateTime.Now.TimeOfDay);
+                SesionHelper.SetObject("CodeValTime", DateTime.Now);
                 return true;
             }
             var msg = await rsp.Content.ReadAsStringAsync();

@@ -433,8 +433,8 @@ namespace CalriMex.ViewModels
         {
             this.IsBusy = true;
 
-            var codeValTime = SesionHelper.GetObject<TimeSpan>("CodeValTime");
-            var diff = DateTime.Now.TimeOfDay - codeValTime;
+            var codeValTime = SesionHelper.GetObject<DateTime>("CodeValTime");
+            var diff = DateTime.Now - codeValTime;
             var totalMinutes = diff.TotalMinutes;
 
             var _parametros = SesionHelper.GetObject<Parametros>("Parametros");
@@ -490,13 +490,13 @@ namespace CalriMex.ViewModels
 
             var emailValidacion = SesionHelper.GetObject("CorreoValidar", string.Empty);
 
-            var resp = await this.rest.GetAsync(Urls.RenovarToken + "?email=" + emailValidacion);
+            var resp = await this.rest.GetAsync(Urls.RenovarToken + "?email=" + Uri.EscapeDataString(emailValidacion ?? string.Empty));
             if (resp.StatusCode.Equals(System.Net.HttpStatusCode.OK))
             {
                 var token = await resp.Content.ReadAsStringAsync();
 
                 Preferences.Set("ValidationCode", token);
-                SesionHelper.SetObject("CodeValTime", DateTime.Now.TimeOfDay);
+                SesionHelper.SetObject("CodeValTime", DateTime.Now);
 
                 this.IsBusy = false;
 
