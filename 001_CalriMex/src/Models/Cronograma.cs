@@ -18,7 +18,7 @@ namespace CalriMex.Models
             {
                 if (Capital != 0.00m)
                 {
-                    return Capital.ToString("0,0.00", CultureInfo.InvariantCulture);
+                    return Capital.ToString("#,##0.00", CultureInfo.InvariantCulture);
                 }
                 return "0";
             }
@@ -30,7 +30,7 @@ namespace CalriMex.Models
             {
                 if (Interes != 0.00m)
                 {
-                    return Interes.ToString("0,0.00", CultureInfo.InvariantCulture);
+                    return Interes.ToString("#,##0.00", CultureInfo.InvariantCulture);
                 }
                 return "0";
             }
@@ -42,7 +42,7 @@ namespace CalriMex.Models
             {
                 if (Cuota != 0.00m)
                 {
-                    return Cuota.ToString("0,0.00", CultureInfo.InvariantCulture);
+                    return Cuota.ToString("#,##0.00", CultureInfo.InvariantCulture);
                 }
                 return "0";
             }
@@ -54,7 +54,7 @@ namespace CalriMex.Models
             {
                 if (SaldoTotal != 0.00m)
                 {
-                    return SaldoTotal.ToString("0,0.00", CultureInfo.InvariantCulture);
+                    return SaldoTotal.ToString("#,##0.00", CultureInfo.InvariantCulture);
                 }
                 return "0";
             }

@@ -21,7 +21,7 @@ namespace CalriMex.Models
             {
                 if (MontoFinanciamiento != 0.00m)
                 {
-                    return MontoFinanciamiento.ToString("0,0.00", CultureInfo.InvariantCulture);
+                    return MontoFinanciamiento.ToString("#,##0.00", CultureInfo.InvariantCulture);
                 }
                 return "0";
             }
@@ -37,7 +37,7 @@ namespace CalriMex.Models
             {
                 if (TotalDedua != 0.00m)
                 {
-                    return TotalDedua.ToString("0,0.00", CultureInfo.InvariantCulture);
+                    return TotalDedua.ToString("#,##0.00", CultureInfo.InvariantCulture);
                 }
                 return "0";
             }
@@ -49,7 +49,7 @@ namespace CalriMex.Models
             {
                 if (SaldoCapital != 0.00m)
                 {
-                    return SaldoCapital.ToString("0,0.00", CultureInfo.InvariantCulture);
+                    return SaldoCapital.ToString("#,##0.00", CultureInfo.InvariantCulture);
                 }
                 return "0";
             }
@@ -79,7 +79,7 @@ namespace CalriMex.Models
                 var deuda = ProximoPago + DeudaAtrasada + Mora;
                 if (deuda != 0.00m)
                 {
-                    return deuda.ToString("0,0.00", CultureInfo.InvariantCulture);
+                    return deuda.ToString("#,##0.00", CultureInfo.InvariantCulture);
                 }
                 return "0";
             }
@@ -90,7 +90,7 @@ namespace CalriMex.Models
             {
                 if (ProximoPago != 0.00m)
                 {
-                    return ProximoPago.ToString("0,0.00", CultureInfo.InvariantCulture);
+                    return ProximoPago.ToString("#,##0.00", CultureInfo.InvariantCulture);
                 }
                 return "0";
             }
@@ -110,7 +110,7 @@ namespace CalriMex.Models
             {
                 if (TotalPagado != 0.00m)
                 {
-                    return TotalPagado.ToString("0,0.00", CultureInfo.InvariantCulture);
+                    return TotalPagado.ToString("#,##0.00", CultureInfo.InvariantCulture);
                 }
                 return "0";
             }
@@ -180,7 +180,7 @@ namespace CalriMex.Models
                 var deuda = DeudaAtrasada + Mora;
                 if (deuda != 0.00m)
                 {
-                    return deuda.ToString("0,0.00", CultureInfo.InvariantCulture);
+                    return deuda.ToString("#,##0.00", CultureInfo.InvariantCulture);
                 }
                 return "0";
             }

@@ -18,7 +18,7 @@ namespace CalriMex.ViewModels
     public class SimuladorViewModel : BaseViewModel
     {
         /// <summary>
-        /// Every simulator figure is formatted with InvariantCulture and "0,0.00", so the strings
+        /// Every simulator figure is formatted with InvariantCulture and "#,##0.00", so the strings
         /// exposed to the view always use a comma group separator and a dot decimal point, e.g.
         /// 1234.5 shows as "1,234.50".
         /// </summary>
@@ -99,7 +99,7 @@ namespace CalriMex.ViewModels
             // TasaInteres is held as a fraction and shown as a percentage, e.g. 0.12 becomes
             // "12.00".
             intc = (Financiamiento.TasaInteres * 100);
-            InteresCompensado = intc.ToString("0,0.00", System.Globalization.CultureInfo.InvariantCulture);
+            InteresCompensado = intc.ToString("#,##0.00", System.Globalization.CultureInfo.InvariantCulture);
             DateTime fanterior = Financiamiento.FechaGene;
             decimal dcuota = Financiamiento.DobleCuota;
 
@@ -116,7 +116,7 @@ namespace CalriMex.ViewModels
 
             decimal intm;
             intm = (Financiamiento.TasaMora * 100);
-            InteresMoratorio = intm.ToString("0,0.00", System.Globalization.CultureInfo.InvariantCulture);
+            InteresMoratorio = intm.ToString("#,##0.00", System.Globalization.CultureInfo.InvariantCulture);
             List<Cronograma> TablaCronograma = SesionHelper.GetObject<List<Cronograma>>("ListaCronograma");
             // First instalment due on or after the chosen date, taken in date order; the last one
             // when every instalment is earlier.
@@ -273,7 +273,7 @@ namespace CalriMex.ViewModels
                 if (DateTime.Now >= dateSelected)
                 {
                     formPowValTMItelt0 = Math.Pow((double)formPowValInt, fdias360anterior) - 1;
-                    SaldoCapital = decimal.Round(Financiamiento.SaldoCapital, 2).ToString("0,0.00", System.Globalization.CultureInfo.InvariantCulture);
+                    SaldoCapital = decimal.Round(Financiamiento.SaldoCapital, 2).ToString("#,##0.00", System.Globalization.CultureInfo.InvariantCulture);
                     decimal deudmoratoria = Financiamiento.DeudaAtrasada;
                     // A negative DeudaAtrasada is read as a credit in the client's favour and
                     // turned positive; a zero or positive value counts as no credit.
@@ -307,11 +307,11 @@ namespace CalriMex.ViewModels
                     {
                         decimal difdeudmoratoria = deudmoratoria - decimal.Round(calculosResult.Intereses.Value + textbox1 + Variablev2 + textbox2, 2);
                         Intereses = "0";
-                        SaldoCapital = decimal.Round(Financiamiento.SaldoCapital - difdeudmoratoria, 2).ToString("0,0.00", System.Globalization.CultureInfo.InvariantCulture);
+                        SaldoCapital = decimal.Round(Financiamiento.SaldoCapital - difdeudmoratoria, 2).ToString("#,##0.00", System.Globalization.CultureInfo.InvariantCulture);
                     }
                     else
                     {
-                        Intereses = decimal.Round(calculosResult.Intereses.Value + textbox1 + Variablev2 + textbox2 - deudmoratoria, 2).ToString("0,0.00", System.Globalization.CultureInfo.InvariantCulture);
+                        Intereses = decimal.Round(calculosResult.Intereses.Value + textbox1 + Variablev2 + textbox2 - deudmoratoria, 2).ToString("#,##0.00", System.Globalization.CultureInfo.InvariantCulture);
                     }
                     Decimal d = decimal.Round(Financiamiento.DeudaAtrasada - Financiamiento.Mora + textbox1 + textbox2 - deudmoratoria, 2);
 
@@ -391,7 +391,7 @@ namespace CalriMex.ViewModels
                         textbox3 = lCronicca.Where(m => m.FechaPago > dateSelected).Sum(m => decimal.Round(m.Capital, 2));
                         decimal capi = textbox3;
 
-                        SaldoCapital = decimal.Round(calculosResult.SaldoCapital + capi + corridom2, 2).ToString("0,0.00", System.Globalization.CultureInfo.InvariantCulture);
+                        SaldoCapital = decimal.Round(calculosResult.SaldoCapital + capi + corridom2, 2).ToString("#,##0.00", System.Globalization.CultureInfo.InvariantCulture);
 
 
                         fdiaselt0 = dateSelected.Subtract(fechaoperacion).TotalDays;
@@ -425,7 +425,7 @@ namespace CalriMex.ViewModels
                         if (textboxdfv2 > corridom + corridosmismomes)
                         {
                             textboxdfv2 = textboxdfv2 - (corridom + corridosmismomes + textboxk);
-                            SaldoCapital = decimal.Round(capi - textboxdfv2, 2).ToString("0,0.00", System.Globalization.CultureInfo.InvariantCulture);
+                            SaldoCapital = decimal.Round(capi - textboxdfv2, 2).ToString("#,##0.00", System.Globalization.CultureInfo.InvariantCulture);
                             corrido1 = 0;
                             textbox4 = 0;
                             textbox1 = 0;
@@ -433,7 +433,7 @@ namespace CalriMex.ViewModels
                             textboxk = 0;
                             textboxm = 0;
                         }
-                        Intereses = decimal.Round(calculosResult.Intereses.Value + corrido1 + textbox4 + textbox1 + textbox2 + textboxm + textboxk, 2).ToString("0,0.00", System.Globalization.CultureInfo.InvariantCulture);
+                        Intereses = decimal.Round(calculosResult.Intereses.Value + corrido1 + textbox4 + textbox1 + textbox2 + textboxm + textboxk, 2).ToString("#,##0.00", System.Globalization.CultureInfo.InvariantCulture);
 
                     }
                     else
@@ -453,14 +453,14 @@ namespace CalriMex.ViewModels
                         // With no schedule the capital returned by the server is added into the
                         // interest figure, so SaldoCapital shows zero.
                         SaldoCapital = "0";
-                        Intereses = (decimal.Round(calculosResult.Intereses.Value + calculosResult.SaldoCapital + textbox4 + textbox2, 2)).ToString("0,0.00", System.Globalization.CultureInfo.InvariantCulture);
+                        Intereses = (decimal.Round(calculosResult.Intereses.Value + calculosResult.SaldoCapital + textbox4 + textbox2, 2)).ToString("#,##0.00", System.Globalization.CultureInfo.InvariantCulture);
 
                     }
                 }
                 else
                 {
                     formPowValTMItelt0 = Math.Pow((double)formPowValInt, fdias360anterior) - 1;
-                    SaldoCapital = decimal.Round(Financiamiento.SaldoCapital, 2).ToString("0,0.00", System.Globalization.CultureInfo.InvariantCulture);
+                    SaldoCapital = decimal.Round(Financiamiento.SaldoCapital, 2).ToString("#,##0.00", System.Globalization.CultureInfo.InvariantCulture);
                     decimal textboxdfv1 = Financiamiento.DeudaAtrasada;
                     decimal textboxdfv2 = Financiamiento.DeudaAtrasada * -1;
 
@@ -522,14 +522,14 @@ namespace CalriMex.ViewModels
                     if (textboxdfv2 > Variablev2 + textbox2)
                     {
                         textboxdfv2 = textboxdfv2 - (Variablev2 + textbox2);
-                        SaldoCapital = decimal.Round(textbox3 - textboxdfv2, 2).ToString("0,0.00", System.Globalization.CultureInfo.InvariantCulture);
+                        SaldoCapital = decimal.Round(textbox3 - textboxdfv2, 2).ToString("#,##0.00", System.Globalization.CultureInfo.InvariantCulture);
                         textbox1 = 0;
                         Variablev2 = 0;
                         textbox2 = 0;
                         textbox4 = 0;
                     }
 
-                    Intereses = (decimal.Round(calculosResult.Intereses.Value + textbox1 + Variablev2 + textbox2, 2)).ToString("0,0.00", System.Globalization.CultureInfo.InvariantCulture);
+                    Intereses = (decimal.Round(calculosResult.Intereses.Value + textbox1 + Variablev2 + textbox2, 2)).ToString("#,##0.00", System.Globalization.CultureInfo.InvariantCulture);
                     Decimal d = (decimal.Round(Financiamiento.DeudaAtrasada - Financiamiento.Mora + textbox1 + textbox2, 2));
 
                 }
@@ -538,7 +538,7 @@ namespace CalriMex.ViewModels
                 // Parses back the invariant strings set above, so both must keep the
                 // InvariantCulture format or the parse fails or misreads the group separator, e.g.
                 // "1,234.50" + "56.00" gives "1,290.50".
-                TotalDeuda = (decimal.Round(Convert.ToDecimal(SaldoCapital, System.Globalization.CultureInfo.InvariantCulture) + Convert.ToDecimal(Intereses, System.Globalization.CultureInfo.InvariantCulture), 2)).ToString("0,0.00", System.Globalization.CultureInfo.InvariantCulture);
+                TotalDeuda = (decimal.Round(Convert.ToDecimal(SaldoCapital, System.Globalization.CultureInfo.InvariantCulture) + Convert.ToDecimal(Intereses, System.Globalization.CultureInfo.InvariantCulture), 2)).ToString("#,##0.00", System.Globalization.CultureInfo.InvariantCulture);
 
                 VerInfo = true;
                 // Audit entry is written only after a successful calculation and uses the device's

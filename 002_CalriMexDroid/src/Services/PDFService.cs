@@ -99,10 +99,9 @@ namespace CalriMex.Droid.Services
             cell = new Cell(1, 2).Add(new Paragraph("Financiamiento"));
             cell.SetBorder(Border.NO_BORDER);
             detail.AddCell(cell);
-            // The "0,0.00" pattern asks for at least two integer digits, so 5 prints as "05.00"
-            // and 1234.5 as "1,234.50".
+            // The "#,##0.00" pattern prints 5 as "5.00" and 1234.5 as "1,234.50".
             cell = new Cell(1, 2).Add(new Paragraph(": " + obj.Simbolo + " " + decimal
-                .Round(obj.MontoFinanciamiento, 2).ToString("0,0.00", System.Globalization.CultureInfo.InvariantCulture)));
+                .Round(obj.MontoFinanciamiento, 2).ToString("#,##0.00", System.Globalization.CultureInfo.InvariantCulture)));
             cell.SetBorder(Border.NO_BORDER);
             detail.AddCell(cell);
 
@@ -177,19 +176,19 @@ namespace CalriMex.Droid.Services
                     // decimal.Round uses banker's rounding, so 2.345 becomes 2.34 and 2.355
                     // becomes 2.36. The invariant culture keeps comma grouping and a dot decimal
                     // whatever the phone's locale: 1234567.891 prints as "1,234,567.89".
-                    dataCell.Add(new Paragraph(decimal.Round(p.MontoCargo, 2).ToString("0,0.00", System.Globalization.CultureInfo
+                    dataCell.Add(new Paragraph(decimal.Round(p.MontoCargo, 2).ToString("#,##0.00", System.Globalization.CultureInfo
                         .InvariantCulture)).SetFontSize(10).SetTextAlignment(TextAlignment.RIGHT));
                     table.AddCell(dataCell);
                 }
                 else {
                     dataCell = new Cell();
-                    dataCell.Add(new Paragraph(decimal.Round(p.MontoAbono, 2).ToString("0,0.00", System.Globalization.CultureInfo
+                    dataCell.Add(new Paragraph(decimal.Round(p.MontoAbono, 2).ToString("#,##0.00", System.Globalization.CultureInfo
                         .InvariantCulture)).SetFontSize(10).SetTextAlignment(TextAlignment.RIGHT));
                     table.AddCell(dataCell);
                 }
 
                 dataCell = new Cell();
-                dataCell.Add(new Paragraph(decimal.Round(p.MontoSaldo, 2).ToString("0,0.00", System.Globalization.CultureInfo
+                dataCell.Add(new Paragraph(decimal.Round(p.MontoSaldo, 2).ToString("#,##0.00", System.Globalization.CultureInfo
                     .InvariantCulture)).SetFontSize(10).SetTextAlignment(TextAlignment.RIGHT));
                 table.AddCell(dataCell);
             }
@@ -280,7 +279,7 @@ namespace CalriMex.Droid.Services
                 cell.SetBorder(Border.NO_BORDER);
                 detail.AddCell(cell);
                 cell = new Cell(1, 2).Add(new Paragraph(": " + obj.Simbolo + " " + decimal
-                    .Round(obj.MontoFinanciamiento, 2).ToString("0,0.00", System.Globalization.CultureInfo.InvariantCulture)));
+                    .Round(obj.MontoFinanciamiento, 2).ToString("#,##0.00", System.Globalization.CultureInfo.InvariantCulture)));
                 cell.SetBorder(Border.NO_BORDER);
                 detail.AddCell(cell);
 
@@ -346,20 +345,20 @@ namespace CalriMex.Droid.Services
                         dataCell = new Cell();
                         // Banker's rounding and invariant grouping as above: 1234.565 prints as
                         // "1,234.56".
-                        dataCell.Add(new Paragraph(decimal.Round(p.MontoCargo, 2).ToString("0,0.00", System.Globalization.CultureInfo
+                        dataCell.Add(new Paragraph(decimal.Round(p.MontoCargo, 2).ToString("#,##0.00", System.Globalization.CultureInfo
                             .InvariantCulture)).SetFontSize(10).SetTextAlignment(TextAlignment.RIGHT));
                         table.AddCell(dataCell);
                     }
                     else
                     {
                         dataCell = new Cell();
-                        dataCell.Add(new Paragraph(decimal.Round(p.MontoAbono, 2).ToString("0,0.00", System.Globalization.CultureInfo
+                        dataCell.Add(new Paragraph(decimal.Round(p.MontoAbono, 2).ToString("#,##0.00", System.Globalization.CultureInfo
                             .InvariantCulture)).SetFontSize(10).SetTextAlignment(TextAlignment.RIGHT));
                         table.AddCell(dataCell);
                     }
 
                     dataCell = new Cell();
-                    dataCell.Add(new Paragraph(decimal.Round(p.MontoSaldo, 2).ToString("0,0.00", System.Globalization.CultureInfo
+                    dataCell.Add(new Paragraph(decimal.Round(p.MontoSaldo, 2).ToString("#,##0.00", System.Globalization.CultureInfo
                         .InvariantCulture)).SetFontSize(10).SetTextAlignment(TextAlignment.RIGHT));
                     table.AddCell(dataCell);
                 }
@@ -449,7 +448,7 @@ namespace CalriMex.Droid.Services
                 cell.SetBorder(Border.NO_BORDER);
                 detail.AddCell(cell);
                 cell = new Cell(1, 2).Add(new Paragraph(": " + obj.Simbolo + " " + decimal
-                    .Round(obj.MontoFinanciamiento, 2).ToString("0,0.00", System.Globalization.CultureInfo.InvariantCulture)));
+                    .Round(obj.MontoFinanciamiento, 2).ToString("#,##0.00", System.Globalization.CultureInfo.InvariantCulture)));
                 cell.SetBorder(Border.NO_BORDER);
                 detail.AddCell(cell);
 
@@ -529,22 +528,22 @@ namespace CalriMex.Droid.Services
                     dataCell = new Cell();
                     // Schedule amounts are rounded the same way but centred rather than
                     // right-aligned: 1500 prints as "1,500.00".
-                    dataCell.Add(new Paragraph(decimal.Round(p.Capital, 2).ToString("0,0.00", System.Globalization.CultureInfo
+                    dataCell.Add(new Paragraph(decimal.Round(p.Capital, 2).ToString("#,##0.00", System.Globalization.CultureInfo
                         .InvariantCulture)).SetFontSize(10).SetTextAlignment(TextAlignment.CENTER));
                     table.AddCell(dataCell);
 
                     dataCell = new Cell();
-                    dataCell.Add(new Paragraph(decimal.Round(p.Interes, 2).ToString("0,0.00", System.Globalization.CultureInfo
+                    dataCell.Add(new Paragraph(decimal.Round(p.Interes, 2).ToString("#,##0.00", System.Globalization.CultureInfo
                         .InvariantCulture)).SetFontSize(10).SetTextAlignment(TextAlignment.CENTER));
                     table.AddCell(dataCell);
 
                     dataCell = new Cell();
-                    dataCell.Add(new Paragraph(decimal.Round(p.Cuota, 2).ToString("0,0.00", System.Globalization.CultureInfo
+                    dataCell.Add(new Paragraph(decimal.Round(p.Cuota, 2).ToString("#,##0.00", System.Globalization.CultureInfo
                         .InvariantCulture)).SetFontSize(10).SetTextAlignment(TextAlignment.CENTER));
                     table.AddCell(dataCell);
 
                     dataCell = new Cell();
-                    dataCell.Add(new Paragraph(decimal.Round(p.SaldoTotal, 2).ToString("0,0.00", System.Globalization.CultureInfo
+                    dataCell.Add(new Paragraph(decimal.Round(p.SaldoTotal, 2).ToString("#,##0.00", System.Globalization.CultureInfo
                         .InvariantCulture)).SetFontSize(10).SetTextAlignment(TextAlignment.CENTER));
                     table.AddCell(dataCell);
                 }
@@ -617,7 +616,7 @@ namespace CalriMex.Droid.Services
             cell.SetBorder(Border.NO_BORDER);
             detail.AddCell(cell);
             cell = new Cell(1, 2).Add(new Paragraph(": " + obj.Simbolo + " " + decimal
-                .Round(obj.MontoFinanciamiento, 2).ToString("0,0.00", System.Globalization.CultureInfo.InvariantCulture)));
+                .Round(obj.MontoFinanciamiento, 2).ToString("#,##0.00", System.Globalization.CultureInfo.InvariantCulture)));
             cell.SetBorder(Border.NO_BORDER);
             detail.AddCell(cell);
 
@@ -690,22 +689,22 @@ namespace CalriMex.Droid.Services
                 table.AddCell(dataCell);
 
                 dataCell = new Cell();
-                dataCell.Add(new Paragraph(decimal.Round(p.Capital, 2).ToString("0,0.00", System.Globalization.CultureInfo
+                dataCell.Add(new Paragraph(decimal.Round(p.Capital, 2).ToString("#,##0.00", System.Globalization.CultureInfo
                     .InvariantCulture)).SetFontSize(10).SetTextAlignment(TextAlignment.CENTER));
                 table.AddCell(dataCell);
 
                 dataCell = new Cell();
-                dataCell.Add(new Paragraph(decimal.Round(p.Interes, 2).ToString("0,0.00", System.Globalization.CultureInfo
+                dataCell.Add(new Paragraph(decimal.Round(p.Interes, 2).ToString("#,##0.00", System.Globalization.CultureInfo
                     .InvariantCulture)).SetFontSize(10).SetTextAlignment(TextAlignment.CENTER));
                 table.AddCell(dataCell);
 
                 dataCell = new Cell();
-                dataCell.Add(new Paragraph(decimal.Round(p.Cuota, 2).ToString("0,0.00", System.Globalization.CultureInfo
+                dataCell.Add(new Paragraph(decimal.Round(p.Cuota, 2).ToString("#,##0.00", System.Globalization.CultureInfo
                     .InvariantCulture)).SetFontSize(10).SetTextAlignment(TextAlignment.CENTER));
                 table.AddCell(dataCell);
 
                 dataCell = new Cell();
-                dataCell.Add(new Paragraph(decimal.Round(p.SaldoTotal, 2).ToString("0,0.00", System.Globalization.CultureInfo
+                dataCell.Add(new Paragraph(decimal.Round(p.SaldoTotal, 2).ToString("#,##0.00", System.Globalization.CultureInfo
                     .InvariantCulture)).SetFontSize(10).SetTextAlignment(TextAlignment.CENTER));
                 table.AddCell(dataCell);
             }
