@@ -91,7 +91,7 @@ namespace CalriMex.Helpers
 		public const string Intereses = "INTERESES (S/)";
 		public const string Cuota = "CUOTA (S/)";
 
-		public static Regex EmailFormat = new Regex("^([\\w\\-\\.-]+)@([\\w\\-]+)((\\.(\\w){2,3})+)$");
+		public static Regex EmailFormat = new Regex("^([\\w\\-\\.-]+)@([\\w\\-]+)((\\.(\\w){2,})+)$");
 
 		// 8 caracteres, mayuscula, minuscula, digito
 		public static Regex PasswordFormat = new Regex("^(?=.*[a-z])(?=.*[A-Z])(?=.*\\d).{8,15}$");

@@ -42,13 +42,11 @@ namespace CalriMex.Views.Financiamiento.Tabs
             await PopupNavigation.Instance.PopAsync();
         }
 
-        void TipoMesPicker_SelectedIndexChanged(System.Object sender, System.EventArgs e)
+        async void TipoMesPicker_SelectedIndexChanged(System.Object sender, System.EventArgs e)
         {
-            // These popup calls are not awaited, so the pop can start before the push finishes and
-            // the two are not ordered.
-            PopupNavigation.Instance.PushAsync(new LoadingPopUp());
+            await PopupNavigation.Instance.PushAsync(new LoadingPopUp());
             vm.SeleccionoMes();
-            PopupNavigation.Instance.PopAsync();
+            await PopupNavigation.Instance.PopAsync();
         }
 
         async void ImageButton_Clicked(System.Object sender, System.EventArgs e)
