@@ -1,5 +1,5 @@
 // Stand-in for iText 7 (the itext7 package is not served here): the iText 7 types and members that
-// 002_CalriMexDroid's PDFService calls, in iText 7's namespaces. They only collect what the app
+// CalriMex.Droid's PDFService calls, in iText 7's namespaces. They only collect what the app
 // builds; layout and writing are handed to iTextSharp.LGPLv2.Core (A4, Helvetica with WinAnsi
 // encoding, so the text stays real text and Spanish accents print).
 using System.Collections.Generic;
