@@ -1,7 +1,7 @@
-// Jobs 6-10 (My financings, Resumen, Movimientos, Cronograma, Simulador) and their part of job 12
-// (audit), driven on the device stand-in against the server stand-in: what the screen shows is
-// compared with what the server answers, the PDFs written in the device's Download folder are read
-// back, and the audit lines the server printed are checked.
+// My financings, Resumen, Movimientos, Cronograma and Simulador, with their audit lines, driven on
+// the device stand-in against the server stand-in: what the screen shows is compared with what the
+// server answers, the PDFs written in the device's Download folder are read back, and the audit
+// lines the server printed are checked.
 using System.Globalization;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json;

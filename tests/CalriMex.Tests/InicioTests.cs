@@ -1,4 +1,4 @@
-// Jobs 1 (Start) and 13 (Android look): the launcher starts MainActivity, the app loads the
+// Start and the Android look: the launcher starts MainActivity, the app loads the
 // parameters, keeps one AppId across launches, shows Login, and the project's renderers set the
 // icons and borders of its custom controls.
 using Newtonsoft.Json.Linq;

@@ -1,7 +1,7 @@
-// Jobs 2 (sign in), 3 (new device), 4 (register), 5 (recover password), 11 (session expiry) and
-// 12 (audit), driven on the device stand-in against the server stand-in as a user does. The tests
-// that wait for a code or a session to expire (a minute in the data) sit in classes of their own,
-// so xunit runs them side by side.
+// Sign in, new device, register, recover password, session expiry and their audit lines, driven on
+// the device stand-in against the server stand-in as a user does. The tests that wait for a code or
+// a session to expire (a minute in the data) sit in classes of their own, so xunit runs them side
+// by side.
 using Xunit;
 
 [assembly: CollectionBehavior(MaxParallelThreads = 4)]
