@@ -168,10 +168,10 @@ namespace CalriMex.Droid.Services
                 dataCell.Add(new Paragraph(p.Descripcion).SetFontSize(10).SetTextAlignment(TextAlignment.LEFT));
                 table.AddCell(dataCell);
 
-                // Only a TipoMovimiento equal to "0002" shows MontoAbono; any other value, null
+                // Only the abono TipoMovimiento ("0002") shows MontoAbono; any other value, null
                 // included, shows MontoCargo. Each branch adds exactly one cell, which keeps every
                 // row at five cells.
-                if (p.TipoMovimiento != "0002") {
+                if (p.TipoMovimiento != Constantes.TipoMovimientoAbono) {
                     dataCell = new Cell();
                     // decimal.Round uses banker's rounding, so 2.345 becomes 2.34 and 2.355
                     // becomes 2.36. The invariant culture keeps comma grouping and a dot decimal
@@ -338,9 +338,9 @@ namespace CalriMex.Droid.Services
                     dataCell = new Cell();
                     dataCell.Add(new Paragraph(p.Descripcion).SetFontSize(10).SetTextAlignment(TextAlignment.LEFT));
                     table.AddCell(dataCell);
-                    // Same rule as the path-based statement: only "0002" shows MontoAbono, and
+                    // Same rule as the path-based statement: only an abono shows MontoAbono, and
                     // either branch adds exactly one cell.
-                    if (p.TipoMovimiento != "0002")
+                    if (p.TipoMovimiento != Constantes.TipoMovimientoAbono)
                     {
                         dataCell = new Cell();
                         // Banker's rounding and invariant grouping as above: 1234.565 prints as

@@ -29,7 +29,7 @@ namespace CalriMex.ViewModels
         public DetalleFinanciamientoViewModel()
         {
             Financiamiento = SesionHelper.GetObject<Financiamiento>("SelectedFinanciamiento");
-            Financiamiento.TasaInteres = Financiamiento.TasaInteres * 100;
+            Financiamiento.TasaInteres = Financiamiento.TasaInteres * Constantes.Cien;
 
             this.RegistrarAuditoria();
         }

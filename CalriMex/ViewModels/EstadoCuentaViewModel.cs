@@ -177,19 +177,19 @@ namespace CalriMex.ViewModels
         public async Task GenerarPDF()
         {
             byte[] imageData = null;
-            if (Financiamiento.V_CODIGO_FONDO == "0001")
+            if (Financiamiento.V_CODIGO_FONDO == Constantes.FondoCapital)
             {
                 imageData = ImageDataFromResource("CalriMex.Logos.LOGO_FONDO_CAPITAL_EMPRENDEDOR1.png");
             }
-            else if (Financiamiento.V_CODIGO_FONDO == "0002")
+            else if (Financiamiento.V_CODIGO_FONDO == Constantes.FondoPopular)
             {
                 imageData = ImageDataFromResource("CalriMex.Logos.LOGO_FONDO_POPULAR_RENTA_MIXTA3.png");
             }
-            else if (Financiamiento.V_CODIGO_FONDO == "0003")
+            else if (Financiamiento.V_CODIGO_FONDO == Constantes.FondoMype)
             {
                 imageData = ImageDataFromResource("CalriMex.Logos.LOGO_FONDO_MYPE_TCHN_ICON.png");
             }
-            else if (Financiamiento.V_CODIGO_FONDO == "0004")
+            else if (Financiamiento.V_CODIGO_FONDO == Constantes.FondoPerezHidalgo)
             {
                 imageData = ImageDataFromResource("CalriMex.Logos.LOGO_FONDO_EJEMPLO_CUATRO.png");
             }

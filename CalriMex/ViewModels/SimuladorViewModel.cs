@@ -98,7 +98,7 @@ namespace CalriMex.ViewModels
             decimal intc;
             // TasaInteres is held as a fraction and shown as a percentage, e.g. 0.12 becomes
             // "12.00".
-            intc = (Financiamiento.TasaInteres * 100);
+            intc = (Financiamiento.TasaInteres * Constantes.Cien);
             InteresCompensado = intc.ToString("#,##0.00", System.Globalization.CultureInfo.InvariantCulture);
             DateTime fanterior = Financiamiento.FechaGene;
             decimal dcuota = Financiamiento.DobleCuota;
@@ -115,7 +115,7 @@ namespace CalriMex.ViewModels
             }
 
             decimal intm;
-            intm = (Financiamiento.TasaMora * 100);
+            intm = (Financiamiento.TasaMora * Constantes.Cien);
             InteresMoratorio = intm.ToString("#,##0.00", System.Globalization.CultureInfo.InvariantCulture);
             List<Cronograma> TablaCronograma = SesionHelper.GetObject<List<Cronograma>>("ListaCronograma");
             // First instalment due on or after the chosen date, taken in date order; the last one

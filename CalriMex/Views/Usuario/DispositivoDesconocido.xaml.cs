@@ -100,7 +100,7 @@ namespace CalriMex.Views.Usuario
         {
             var parametros = SesionHelper.GetObject<Parametros>("Parametros");
             // The parameter is in minutes, so 2 gives a 120-second countdown.
-            var MaxSeconds = parametros.MinutosTokenNuevoDisposito * 60;
+            var MaxSeconds = parametros.MinutosTokenNuevoDisposito * Constantes.SegundosXMinutos;
 
             var Cuenta = MaxSeconds;
             var SecondsElapsed = 0;

@@ -99,7 +99,7 @@ namespace CalriMex.Views.Usuario
         {
             // The countdown length comes from the session parameters in minutes, converted to
             // seconds.
-            int MaxSeconds = (SesionHelper.GetObject<Parametros>("Parametros").MinutosTokenRecuperarContraseñaMovil * 60);
+            int MaxSeconds = (SesionHelper.GetObject<Parametros>("Parametros").MinutosTokenRecuperarContraseñaMovil * Constantes.SegundosXMinutos);
             int Cuenta = MaxSeconds;
             int SecondsElapsed = 0;
 
