@@ -24,11 +24,11 @@ namespace CalriMex.Views.Financiamiento.Tabs
 
         async void AnioPicker_SelectedIndexChanged(System.Object sender, System.EventArgs e)
         {
-            var object_ = sender as Picker;
+            var picker = sender as Picker;
 
             // Index 0 is treated as no real year, so the month picker stays disabled until an
             // entry past the first is chosen.
-            if (object_.SelectedIndex > 0)
+            if (picker.SelectedIndex > 0)
                 TipoMesPicker.IsEnabled = true;
             else
             {

@@ -16,7 +16,7 @@ namespace CalriMex.Views.Usuario.Registro
             // types, NroDoc, CodFinanciamiento) resolve against it as the controls are created.
             BindingContext = vm = new ValidarClienteViewModel();
             InitializeComponent();
-            // Setting the prefix here fires Test_TextChanged, which leaves "TCHN" unchanged; the
+            // Setting the prefix here fires CodFinan_TextChanged, which leaves "TCHN" unchanged; the
             // entry's MaxLength of 9 leaves five characters after it.
             CodFinan.Text = "TCHN";
             TipoDocPicker.SelectedIndex = 0;
@@ -74,7 +74,7 @@ namespace CalriMex.Views.Usuario.Registro
             }
         }
 
-        private void Test_TextChanged(object sender, TextChangedEventArgs e)
+        private void CodFinan_TextChanged(object sender, TextChangedEventArgs e)
         {
             // Any deletion into the prefix restores "TCHN"; assigning Text raises TextChanged
             // again, and that nested call exits without change because the prefix then matches.
