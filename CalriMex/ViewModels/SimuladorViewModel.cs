@@ -128,30 +128,27 @@ namespace CalriMex.ViewModels
             {
                 var data = await responseCalculos.Content.ReadAsStringAsync();
 
-                string json_asistencia = data;
-                CalculosSimulador calculosResult = new CalculosSimulador();
-                calculosResult = JsonConvert.DeserializeObject<CalculosSimulador>(json_asistencia);
+                CalculosSimulador calculosResult = JsonConvert.DeserializeObject<CalculosSimulador>(data);
                 // Each part is rounded to cents before adding, e.g. 1000.004 + 25.005 gives
                 // 1000.00 + 25.00 = 1025.00. Intereses is nullable and .Value is read directly.
                 decimal totalProximaCuota = decimal.Round(calculosResult.SaldoCapital, 2) + decimal.Round((calculosResult.Intereses.Value), 2);
-                decimal capital_aux = decimal.Round(calculosResult.SaldoCapital, 2);
 
-                List<Cronograma> lCronicca = SesionHelper.GetObject<List<Cronograma>>("ListaCronograma");
+                List<Cronograma> listaCronograma = SesionHelper.GetObject<List<Cronograma>>("ListaCronograma");
                 decimal p;
                 p = default(decimal);
-                var UltimaCuotaCronograma = lCronicca.OrderBy(m => m.FechaPago).LastOrDefault();
+                var CuotaReferencia = listaCronograma.OrderBy(m => m.FechaPago).LastOrDefault();
                 // With a non-empty schedule the reference instalment is the next one due after
                 // now, or the last one when none is; with an empty schedule it falls back to the
                 // last entry stored under "ListaCronogramaUltCuota".
-                if (lCronicca.Count != 0)
+                if (listaCronograma.Count != 0)
                 {
-                    UltimaCuotaCronograma = lCronicca.OrderBy(m => m.FechaPago).FirstOrDefault(m => m.FechaPago > DateTime.Now) ?? lCronicca.OrderBy(m => m.FechaPago).LastOrDefault();
+                    CuotaReferencia = listaCronograma.OrderBy(m => m.FechaPago).FirstOrDefault(m => m.FechaPago > DateTime.Now) ?? listaCronograma.OrderBy(m => m.FechaPago).LastOrDefault();
                 }
                 else
                 {
-                    UltimaCuotaCronograma = SesionHelper.GetObject<List<Cronograma>>("ListaCronogramaUltCuota").OrderBy(m => m.FechaPago).LastOrDefault();
+                    CuotaReferencia = SesionHelper.GetObject<List<Cronograma>>("ListaCronogramaUltCuota").OrderBy(m => m.FechaPago).LastOrDefault();
                 }
-                DateTime fechause = UltimaCuotaCronograma.FechaPago;
+                DateTime fechause = CuotaReferencia.FechaPago;
 
                 decimal interesDiario = new decimal();
                 // Flag "N" uses a 365-day year and any other value a 360-day year; the flag is
@@ -165,17 +162,17 @@ namespace CalriMex.ViewModels
                     interesDiario = decimal.Divide(1, 360);
                 }
 
-                decimal bcalt0 = (1 + Financiamiento.TasaInteres);
-                decimal candtl = (decimal)(dateSelected - fechause).TotalDays;
+                decimal baseInteres = (1 + Financiamiento.TasaInteres);
+                decimal diasDesdeCuota = (decimal)(dateSelected - fechause).TotalDays;
 
                 decimal Interescorridos;
                 // Compounds the annual rate over the elapsed days: (1 + rate)^(days/year) - 1,
                 // rounded to 5 decimals. E.g. rate 0.12, 30 days, 360-day year gives about
                 // 0.00949.
-                decimal base_ESUR = decimal.Round((decimal)Math.Pow((double)bcalt0, (double)(candtl * interesDiario)), 5) - 1;
+                decimal tasaCompuesta = decimal.Round((decimal)Math.Pow((double)baseInteres, (double)(diasDesdeCuota * interesDiario)), 5) - 1;
 
                 // p stays at its default of zero, so Interescorridos is always zero here.
-                Interescorridos = p * base_ESUR;
+                Interescorridos = p * tasaCompuesta;
                 decimal interesDiario0;
                 if (_FlagCalc8515.Trim() == "N")
                 {
@@ -188,13 +185,13 @@ namespace CalriMex.ViewModels
 
                 // Daily rate equivalent to the annual rate, e.g. 1.12^(1/360) - 1 is about
                 // 0.000315 per day.
-                decimal formPowVal = (decimal)(Math.Pow((double)(1 + (double)Financiamiento.TasaInteres), (double)interesDiario0) - 1);
-                double fdiaselt0 = dateSelected.Subtract(fechause).TotalDays;
+                decimal formPowVal = (decimal)(Math.Pow(1 + (double)Financiamiento.TasaInteres, (double)interesDiario0) - 1);
+                double fdias = dateSelected.Subtract(fechause).TotalDays;
                 // Length of the month before the reference instalment, found by stepping back 30
                 // days; subtracting it gives the start of that instalment's period.
-                int slt0 = DateTime.DaysInMonth(fechause.AddDays(-30).Year, fechause.AddDays(-30).Month);
-                double fdias360 = dateSelected.Subtract(fechause.AddDays(-slt0)).TotalDays;
-                double fdias360_2 = dateSelected.Subtract(fechause.AddDays(-slt0)).TotalDays;
+                int diasMesAnterior = DateTime.DaysInMonth(fechause.AddDays(-30).Year, fechause.AddDays(-30).Month);
+                double fdias360 = dateSelected.Subtract(fechause.AddDays(-diasMesAnterior)).TotalDays;
+                double fdias360_2 = dateSelected.Subtract(fechause.AddDays(-diasMesAnterior)).TotalDays;
 
                 // With a double instalment the day count runs from FechaGene instead of from the
                 // start of the reference instalment's period.
@@ -204,314 +201,310 @@ namespace CalriMex.ViewModels
                 }
                 else
                 {
-                    fdias360_2 = dateSelected.Subtract(fechause.AddDays(-slt0)).TotalDays;
+                    fdias360_2 = dateSelected.Subtract(fechause.AddDays(-diasMesAnterior)).TotalDays;
                 }
 
                 // With a schedule the day counts are measured against the first instalment due on
                 // or after the chosen date; otherwise against the reference instalment.
-                if (lCronicca.Count != 0)
+                if (listaCronograma.Count != 0)
                 {
-                    fdiaselt0 = dateSelected.Subtract(CuotaPosterior.FechaPago).TotalDays;
-                    slt0 = System.DateTime.DaysInMonth(Convert.ToInt16(CuotaPosterior.FechaPago.AddDays(-30).Year), Convert.ToInt16(CuotaPosterior.FechaPago.AddDays(-30).Month));
-                    fdias360 = dateSelected.Subtract(CuotaPosterior.FechaPago.AddDays(-slt0)).TotalDays;
+                    fdias = dateSelected.Subtract(CuotaPosterior.FechaPago).TotalDays;
+                    diasMesAnterior = System.DateTime.DaysInMonth(CuotaPosterior.FechaPago.AddDays(-30).Year, CuotaPosterior.FechaPago.AddDays(-30).Month);
+                    fdias360 = dateSelected.Subtract(CuotaPosterior.FechaPago.AddDays(-diasMesAnterior)).TotalDays;
                 }
                 else
                 {
-                    fdiaselt0 = dateSelected.Subtract(fechause).TotalDays;
-                    slt0 = System.DateTime.DaysInMonth(Convert.ToInt16(fechause.AddDays(-30).Year), Convert.ToInt16(fechause.AddDays(-30).Month));
-                    fdias360 = dateSelected.Subtract(fechause.AddDays(-slt0)).TotalDays;
+                    fdias = dateSelected.Subtract(fechause).TotalDays;
+                    diasMesAnterior = System.DateTime.DaysInMonth(fechause.AddDays(-30).Year, fechause.AddDays(-30).Month);
+                    fdias360 = dateSelected.Subtract(fechause.AddDays(-diasMesAnterior)).TotalDays;
                 }
                
                 double fdias360anterior = dateSelected.Subtract(Financiamiento.FechaAnterior).TotalDays;
                 decimal formPowValInt = 1 + formPowVal;
                 // A negative exponent here gives a discount factor; the branches below recompute
                 // it with a positive exponent before use.
-                double formPowValTMItelt0 = Math.Pow((double)formPowValInt, fdias360anterior * -1) - 1;
+                double factorTMI = Math.Pow((double)formPowValInt, fdias360anterior * -1) - 1;
 
                 decimal interesDiario0TMO;
                 // The default-interest rate always uses a 360-day year, whatever the flag says.
                 interesDiario0TMO = decimal.Divide(1, 360);
-                decimal bca = decimal.Round((decimal)Math.Pow((double)((1) + (double)Financiamiento.TasaMora), (double)(candtl * interesDiario0TMO)), 8) - 1;
+                decimal tasaCompuestaTMO = decimal.Round((decimal)Math.Pow(1 + (double)Financiamiento.TasaMora, (double)(diasDesdeCuota * interesDiario0TMO)), 8) - 1;
                 decimal interesDiario0TMO_Aux;
                 interesDiario0TMO_Aux = decimal.Divide(1, 360);
-                decimal interesDiario0TMO2 = (decimal)(Math.Pow((double)(1 + Financiamiento.TasaMora), (double)interesDiario0TMO_Aux) - 1);
-                decimal formPowValIntTMO = 1 + interesDiario0TMO2;
-                double formPowValTMOelt0 = Math.Pow((double)formPowValIntTMO, fdias360anterior * -1) - 1;
-                DateTime fechahoy = new DateTime();
-                fechahoy = DateTime.Now;
-                fechahoy.ToString("dd/MM/yyyy");
-                var PrimeraCuotaCronograma = lCronicca.OrderBy(m => m.FechaPago).FirstOrDefault();
+                decimal formPowValTMO = (decimal)(Math.Pow((double)(1 + Financiamiento.TasaMora), (double)interesDiario0TMO_Aux) - 1);
+                decimal formPowValIntTMO = 1 + formPowValTMO;
+                double factorTMO = Math.Pow((double)formPowValIntTMO, fdias360anterior * -1) - 1;
+                var PrimeraCuotaCronograma = listaCronograma.OrderBy(m => m.FechaPago).FirstOrDefault();
                 // Start date of the schedule; with an empty schedule it is the stored last
                 // instalment, same as the reference date.
-                if (lCronicca.Count != 0)
+                if (listaCronograma.Count != 0)
                 {
-                    PrimeraCuotaCronograma = lCronicca.OrderBy(m => m.FechaPago).FirstOrDefault();
+                    PrimeraCuotaCronograma = listaCronograma.OrderBy(m => m.FechaPago).FirstOrDefault();
                 }
                 else
                 {
                     PrimeraCuotaCronograma = SesionHelper.GetObject<List<Cronograma>>("ListaCronogramaUltCuota").OrderBy(m => m.FechaPago).LastOrDefault();
                 }
                 DateTime fechaoperacion = PrimeraCuotaCronograma.FechaPago;
-                decimal textbox1;
-                textbox1 = default(decimal);
-                decimal textbox2;
-                textbox2 = default(decimal);
-                decimal textbox3;
-                textbox3 = default(decimal);
-                decimal textbox4;
-                textbox4 = default(decimal);
-                decimal textbox5;
-                textbox5 = default(decimal);
+                decimal interesProximaCuota;
+                interesProximaCuota = default(decimal);
+                decimal moraProximaCuota;
+                moraProximaCuota = default(decimal);
+                decimal capitalPorVencer;
+                capitalPorVencer = default(decimal);
+                decimal interesHastaCuota;
+                interesHastaCuota = default(decimal);
+                decimal deudaMora;
+                deudaMora = default(decimal);
                 // Only flag "S" takes the default debt into account; every other flag leaves it at
                 // zero, so it subtracts nothing.
                 if (_FlagCalc8515.Trim() == "S")
                 {
-                    textbox5 = decimal.Round(Financiamiento.DeudaMora, 2);
+                    deudaMora = decimal.Round(Financiamiento.DeudaMora, 2);
                 }
                 // Three cases follow: a date up to now, a future date on or after the first
                 // instalment, and a future date before it.
                 if (DateTime.Now >= dateSelected)
                 {
-                    formPowValTMItelt0 = Math.Pow((double)formPowValInt, fdias360anterior) - 1;
+                    factorTMI = Math.Pow((double)formPowValInt, fdias360anterior) - 1;
                     SaldoCapital = decimal.Round(Financiamiento.SaldoCapital, 2).ToString("#,##0.00", System.Globalization.CultureInfo.InvariantCulture);
-                    decimal deudmoratoria = Financiamiento.DeudaAtrasada;
+                    decimal saldoFavor = Financiamiento.DeudaAtrasada;
                     // A negative DeudaAtrasada is read as a credit in the client's favour and
                     // turned positive; a zero or positive value counts as no credit.
-                    if (deudmoratoria < 0)
+                    if (saldoFavor < 0)
                     {
-                        deudmoratoria = deudmoratoria * -1;
+                        saldoFavor = saldoFavor * -1;
                     }
                     else
                     {
-                        deudmoratoria = 0;
+                        saldoFavor = 0;
                     }
-                    textbox1 = (totalProximaCuota - textbox5) * (decimal)(formPowValTMItelt0);
-                    formPowValTMOelt0 = Math.Pow((double)formPowValIntTMO, fdias360anterior) - 1;
+                    interesProximaCuota = (totalProximaCuota - deudaMora) * (decimal)(factorTMI);
+                    factorTMO = Math.Pow((double)formPowValIntTMO, fdias360anterior) - 1;
                     if (_FlagCalc8515.Trim() == "N")
                     {
-                        textbox2 = 0;
+                        moraProximaCuota = 0;
                     }
                     else
                     {
-                        textbox2 = decimal.Round((totalProximaCuota - textbox5) * ((decimal)formPowValTMOelt0), 5);
+                        moraProximaCuota = decimal.Round((totalProximaCuota - deudaMora) * ((decimal)factorTMO), 5);
                     }
                     // Capital still to fall due after the chosen date, summed from cents-rounded
                     // instalments.
-                    textbox3 = lCronicca.Where(m => m.FechaPago > dateSelected).Sum(m => decimal.Round(m.Capital, 2));
-                    formPowValTMItelt0 = Math.Pow((double)formPowValInt, fdias360_2) - 1;
-                    decimal Variablev2 = decimal.Round(textbox3 * (decimal)(formPowValTMItelt0), 2);
+                    capitalPorVencer = listaCronograma.Where(m => m.FechaPago > dateSelected).Sum(m => decimal.Round(m.Capital, 2));
+                    factorTMI = Math.Pow((double)formPowValInt, fdias360_2) - 1;
+                    decimal interesCapitalPorVencer = decimal.Round(capitalPorVencer * (decimal)(factorTMI), 2);
 
                     // When the credit covers all accrued interest, interest shows as zero and the
                     // surplus is taken off the capital balance.
-                    if (decimal.Round(calculosResult.Intereses.Value + textbox1 + Variablev2 + textbox2, 2) < deudmoratoria)
+                    if (decimal.Round(calculosResult.Intereses.Value + interesProximaCuota + interesCapitalPorVencer + moraProximaCuota, 2) < saldoFavor)
                     {
-                        decimal difdeudmoratoria = deudmoratoria - decimal.Round(calculosResult.Intereses.Value + textbox1 + Variablev2 + textbox2, 2);
+                        decimal difSaldoFavor = saldoFavor - decimal.Round(calculosResult.Intereses.Value + interesProximaCuota + interesCapitalPorVencer + moraProximaCuota, 2);
                         Intereses = "0";
-                        SaldoCapital = decimal.Round(Financiamiento.SaldoCapital - difdeudmoratoria, 2).ToString("#,##0.00", System.Globalization.CultureInfo.InvariantCulture);
+                        SaldoCapital = decimal.Round(Financiamiento.SaldoCapital - difSaldoFavor, 2).ToString("#,##0.00", System.Globalization.CultureInfo.InvariantCulture);
                     }
                     else
                     {
-                        Intereses = decimal.Round(calculosResult.Intereses.Value + textbox1 + Variablev2 + textbox2 - deudmoratoria, 2).ToString("#,##0.00", System.Globalization.CultureInfo.InvariantCulture);
+                        Intereses = decimal.Round(calculosResult.Intereses.Value + interesProximaCuota + interesCapitalPorVencer + moraProximaCuota - saldoFavor, 2).ToString("#,##0.00", System.Globalization.CultureInfo.InvariantCulture);
                     }
-                    Decimal d = decimal.Round(Financiamiento.DeudaAtrasada - Financiamiento.Mora + textbox1 + textbox2 - deudmoratoria, 2);
+                    Decimal d = decimal.Round(Financiamiento.DeudaAtrasada - Financiamiento.Mora + interesProximaCuota + moraProximaCuota - saldoFavor, 2);
 
                 }
                 else if (dateSelected >= fechaoperacion)
                 {
-                    textbox4 = decimal.Round(decimal.Zero, 2);
-                    if (lCronicca.Count != 0)
+                    interesHastaCuota = decimal.Round(decimal.Zero, 2);
+                    if (listaCronograma.Count != 0)
                     {
                         // The interest up to the reference instalment is accrued from
                         // FechaAnterior to that instalment, and then from the instalment to the
                         // chosen date.
-                        fdiaselt0 = fechause.Subtract(Financiamiento.FechaAnterior).TotalDays;
-                        formPowValTMItelt0 = Math.Pow((double)formPowValInt, fdiaselt0) - 1;
-                        textbox4 = decimal.Round((totalProximaCuota - textbox5) * ((decimal)formPowValTMItelt0), 2);
-                        formPowValTMOelt0 = Math.Pow((double)formPowValIntTMO, fdiaselt0) - 1;
+                        fdias = fechause.Subtract(Financiamiento.FechaAnterior).TotalDays;
+                        factorTMI = Math.Pow((double)formPowValInt, fdias) - 1;
+                        interesHastaCuota = decimal.Round((totalProximaCuota - deudaMora) * ((decimal)factorTMI), 2);
+                        factorTMO = Math.Pow((double)formPowValIntTMO, fdias) - 1;
                         if (_FlagCalc8515.Trim() == "N")
                         {
-                            textbox2 = 0;
+                            moraProximaCuota = 0;
                         }
                         else
                         {
-                            textbox2 = decimal.Round((totalProximaCuota - textbox5) * (decimal)(formPowValTMOelt0), 2);
+                            moraProximaCuota = decimal.Round((totalProximaCuota - deudaMora) * (decimal)(factorTMO), 2);
                         }
 
 
-                        UltimaCuotaCronograma = lCronicca.OrderBy(m => m.FechaPago).FirstOrDefault(m => m.FechaPago > DateTime.Now) ?? lCronicca.OrderBy(m => m.FechaPago).LastOrDefault();
-                        if (lCronicca.Count != 0)
+                        CuotaReferencia = listaCronograma.OrderBy(m => m.FechaPago).FirstOrDefault(m => m.FechaPago > DateTime.Now) ?? listaCronograma.OrderBy(m => m.FechaPago).LastOrDefault();
+                        if (listaCronograma.Count != 0)
                         {
-                            UltimaCuotaCronograma = lCronicca.OrderBy(m => m.FechaPago).FirstOrDefault(m => m.FechaPago > DateTime.Now) ?? lCronicca.OrderBy(m => m.FechaPago).LastOrDefault();
+                            CuotaReferencia = listaCronograma.OrderBy(m => m.FechaPago).FirstOrDefault(m => m.FechaPago > DateTime.Now) ?? listaCronograma.OrderBy(m => m.FechaPago).LastOrDefault();
                         }
                         else
                         {
-                            UltimaCuotaCronograma = SesionHelper.GetObject<List<Cronograma>>("ListaCronogramaUltCuota").OrderBy(m => m.FechaPago).LastOrDefault();
+                            CuotaReferencia = SesionHelper.GetObject<List<Cronograma>>("ListaCronogramaUltCuota").OrderBy(m => m.FechaPago).LastOrDefault();
                         }
-                        fechaoperacion = UltimaCuotaCronograma.FechaPago;
+                        fechaoperacion = CuotaReferencia.FechaPago;
 
-                        decimal textboxdfv1 = Financiamiento.DeudaAtrasada;
-                        decimal textboxdfv2 = Financiamiento.DeudaAtrasada * -1;
-                        if (textboxdfv1 < 0)
+                        decimal saldoFavor = Financiamiento.DeudaAtrasada;
+                        decimal saldoFavorNeto = Financiamiento.DeudaAtrasada * -1;
+                        if (saldoFavor < 0)
                         {
-                            textboxdfv1 = textboxdfv1 * -1;
+                            saldoFavor = saldoFavor * -1;
                         }
                         else
                         {
-                            textboxdfv1 = 0;
+                            saldoFavor = 0;
                         }
 
 
-                        decimal corrido1;
-                        corrido1 = default(decimal);
-                        corrido1 = decimal.Round(UltimaCuotaCronograma.Interes, 2);
-                        decimal corridom = decimal.Round(UltimaCuotaCronograma.Capital, 2);
+                        decimal interesCorrido;
+                        interesCorrido = default(decimal);
+                        interesCorrido = decimal.Round(CuotaReferencia.Interes, 2);
+                        decimal capitalCorrido = decimal.Round(CuotaReferencia.Capital, 2);
 
-                        decimal corridosmismomes = decimal.Round(UltimaCuotaCronograma.Interes, 2);
+                        decimal corridosmismomes = decimal.Round(CuotaReferencia.Interes, 2);
 
                         // The credit is applied to the reference instalment's interest first and
                         // then to its capital; whatever is left of either remains.
-                        if (textboxdfv1 < corrido1)
+                        if (saldoFavor < interesCorrido)
                         {
 
-                            corrido1 = decimal.Round(UltimaCuotaCronograma.Interes - textboxdfv1, 2);
-                            textboxdfv1 = 0;
+                            interesCorrido = decimal.Round(CuotaReferencia.Interes - saldoFavor, 2);
+                            saldoFavor = 0;
                         }
                         else
                         {
-                            textboxdfv1 = textboxdfv1 - corrido1;
-                            corrido1 = 0;
+                            saldoFavor = saldoFavor - interesCorrido;
+                            interesCorrido = 0;
                         }
-                        decimal corridom2 = decimal.Round(UltimaCuotaCronograma.Capital - textboxdfv1, 2);
+                        decimal capitalCorridoNeto = decimal.Round(CuotaReferencia.Capital - saldoFavor, 2);
 
 
                         // From here totalProximaCuota includes the reference instalment and the
                         // accrued amounts, and it is the base for the interest after that
                         // instalment.
-                        totalProximaCuota = totalProximaCuota + corrido1 + corridom2 + textbox4 + textbox2;
-                        textbox3 = lCronicca.Where(m => m.FechaPago > dateSelected).Sum(m => decimal.Round(m.Capital, 2));
-                        decimal capi = textbox3;
+                        totalProximaCuota = totalProximaCuota + interesCorrido + capitalCorridoNeto + interesHastaCuota + moraProximaCuota;
+                        capitalPorVencer = listaCronograma.Where(m => m.FechaPago > dateSelected).Sum(m => decimal.Round(m.Capital, 2));
 
-                        SaldoCapital = decimal.Round(calculosResult.SaldoCapital + capi + corridom2, 2).ToString("#,##0.00", System.Globalization.CultureInfo.InvariantCulture);
+                        SaldoCapital = decimal.Round(calculosResult.SaldoCapital + capitalPorVencer + capitalCorridoNeto, 2).ToString("#,##0.00", System.Globalization.CultureInfo.InvariantCulture);
 
 
-                        fdiaselt0 = dateSelected.Subtract(fechaoperacion).TotalDays;
-                        formPowValTMItelt0 = Math.Pow((double)formPowValInt, fdiaselt0) - 1;
-                        decimal textboxm;
-                        textboxm = default(decimal);
+                        fdias = dateSelected.Subtract(fechaoperacion).TotalDays;
+                        factorTMI = Math.Pow((double)formPowValInt, fdias) - 1;
+                        decimal interesTotalCuota;
+                        interesTotalCuota = default(decimal);
 
                         if (_FlagCalc8515.Trim() == "N")
                         {
-                            textboxm = 0;
+                            interesTotalCuota = 0;
                         }
                         else
                         {
-                            textboxm = decimal.Round(totalProximaCuota * (decimal)(formPowValTMItelt0), 2);
+                            interesTotalCuota = decimal.Round(totalProximaCuota * (decimal)(factorTMI), 2);
                         }
-                        decimal textboxk = decimal.Round(capi * ((decimal)formPowValTMItelt0), 2);
-                        formPowValTMOelt0 = Math.Pow((double)formPowValIntTMO, fdiaselt0) - 1;
+                        decimal interesCapitalPorVencer = decimal.Round(capitalPorVencer * ((decimal)factorTMI), 2);
+                        factorTMO = Math.Pow((double)formPowValIntTMO, fdias) - 1;
                         if (_FlagCalc8515.Trim() == "N")
                         {
-                            textbox1 = decimal.Round(((totalProximaCuota) * (decimal)(formPowValTMItelt0)), 2);
+                            interesProximaCuota = decimal.Round(((totalProximaCuota) * (decimal)(factorTMI)), 2);
                         }
                         else
                         {
-                            textbox1 = decimal.Round((totalProximaCuota - textbox5) * (decimal)(formPowValTMOelt0), 2);
+                            interesProximaCuota = decimal.Round((totalProximaCuota - deudaMora) * (decimal)(factorTMO), 2);
                         }
-                        decimal nn2 = decimal.Round((totalProximaCuota - textbox5) * (decimal)formPowValTMItelt0, 2);
+                        decimal interesCompensatorioCuota = decimal.Round((totalProximaCuota - deudaMora) * (decimal)factorTMI, 2);
 
                         // When the credit exceeds the reference instalment's capital and interest,
                         // what is left is taken off the remaining capital and every accrued term
                         // is cleared.
-                        if (textboxdfv2 > corridom + corridosmismomes)
+                        if (saldoFavorNeto > capitalCorrido + corridosmismomes)
                         {
-                            textboxdfv2 = textboxdfv2 - (corridom + corridosmismomes + textboxk);
-                            SaldoCapital = decimal.Round(capi - textboxdfv2, 2).ToString("#,##0.00", System.Globalization.CultureInfo.InvariantCulture);
-                            corrido1 = 0;
-                            textbox4 = 0;
-                            textbox1 = 0;
-                            textbox2 = 0;
-                            textboxk = 0;
-                            textboxm = 0;
+                            saldoFavorNeto = saldoFavorNeto - (capitalCorrido + corridosmismomes + interesCapitalPorVencer);
+                            SaldoCapital = decimal.Round(capitalPorVencer - saldoFavorNeto, 2).ToString("#,##0.00", System.Globalization.CultureInfo.InvariantCulture);
+                            interesCorrido = 0;
+                            interesHastaCuota = 0;
+                            interesProximaCuota = 0;
+                            moraProximaCuota = 0;
+                            interesCapitalPorVencer = 0;
+                            interesTotalCuota = 0;
                         }
-                        Intereses = decimal.Round(calculosResult.Intereses.Value + corrido1 + textbox4 + textbox1 + textbox2 + textboxm + textboxk, 2).ToString("#,##0.00", System.Globalization.CultureInfo.InvariantCulture);
+                        Intereses = decimal.Round(calculosResult.Intereses.Value + interesCorrido + interesHastaCuota + interesProximaCuota + moraProximaCuota + interesTotalCuota + interesCapitalPorVencer, 2).ToString("#,##0.00", System.Globalization.CultureInfo.InvariantCulture);
 
                     }
                     else
                     {
-                        fdiaselt0 = dateSelected.Subtract(Financiamiento.FechaAnterior).TotalDays;
-                        formPowValTMItelt0 = Math.Pow((double)formPowValInt, fdiaselt0) - 1;
-                        textbox4 = decimal.Round((totalProximaCuota - textbox5) * ((decimal)formPowValTMItelt0), 2);
-                        formPowValTMOelt0 = Math.Pow((double)formPowValIntTMO, fdiaselt0) - 1;
+                        fdias = dateSelected.Subtract(Financiamiento.FechaAnterior).TotalDays;
+                        factorTMI = Math.Pow((double)formPowValInt, fdias) - 1;
+                        interesHastaCuota = decimal.Round((totalProximaCuota - deudaMora) * ((decimal)factorTMI), 2);
+                        factorTMO = Math.Pow((double)formPowValIntTMO, fdias) - 1;
                         if (_FlagCalc8515.Trim() == "N")
                         {
-                            textbox2 = 0;
+                            moraProximaCuota = 0;
                         }
                         else
                         {
-                            textbox2 = decimal.Round((totalProximaCuota - textbox5) * ((decimal)formPowValTMOelt0), 2);
+                            moraProximaCuota = decimal.Round((totalProximaCuota - deudaMora) * ((decimal)factorTMO), 2);
                         }
                         // With no schedule the capital returned by the server is added into the
                         // interest figure, so SaldoCapital shows zero.
                         SaldoCapital = "0";
-                        Intereses = (decimal.Round(calculosResult.Intereses.Value + calculosResult.SaldoCapital + textbox4 + textbox2, 2)).ToString("#,##0.00", System.Globalization.CultureInfo.InvariantCulture);
+                        Intereses = (decimal.Round(calculosResult.Intereses.Value + calculosResult.SaldoCapital + interesHastaCuota + moraProximaCuota, 2)).ToString("#,##0.00", System.Globalization.CultureInfo.InvariantCulture);
 
                     }
                 }
                 else
                 {
-                    formPowValTMItelt0 = Math.Pow((double)formPowValInt, fdias360anterior) - 1;
+                    factorTMI = Math.Pow((double)formPowValInt, fdias360anterior) - 1;
                     SaldoCapital = decimal.Round(Financiamiento.SaldoCapital, 2).ToString("#,##0.00", System.Globalization.CultureInfo.InvariantCulture);
-                    decimal textboxdfv1 = Financiamiento.DeudaAtrasada;
-                    decimal textboxdfv2 = Financiamiento.DeudaAtrasada * -1;
+                    decimal saldoFavor = Financiamiento.DeudaAtrasada;
+                    decimal saldoFavorNeto = Financiamiento.DeudaAtrasada * -1;
 
 
-                    if (textboxdfv1 < 0)
+                    if (saldoFavor < 0)
                     {
-                        textboxdfv1 = textboxdfv1 * -1;
+                        saldoFavor = saldoFavor * -1;
                     }
                     else
                     {
-                        textboxdfv1 = 0;
+                        saldoFavor = 0;
                     }
 
                     // The credit is taken off the next instalment only if it fits whole; otherwise
                     // it stays and is handled below.
-                    if (totalProximaCuota >= textboxdfv1)
+                    if (totalProximaCuota >= saldoFavor)
                     {
-                        totalProximaCuota = totalProximaCuota - textboxdfv1;
-                        textboxdfv1 = 0;
+                        totalProximaCuota = totalProximaCuota - saldoFavor;
+                        saldoFavor = 0;
                     }
 
-                    textbox1 = (totalProximaCuota - textbox5) * (decimal)(formPowValTMItelt0);
-                    formPowValTMOelt0 = Math.Pow((double)formPowValIntTMO, fdias360anterior) - 1;
+                    interesProximaCuota = (totalProximaCuota - deudaMora) * (decimal)(factorTMI);
+                    factorTMO = Math.Pow((double)formPowValIntTMO, fdias360anterior) - 1;
                     if (_FlagCalc8515.Trim() == "N")
                     {
-                        textbox2 = 0;
+                        moraProximaCuota = 0;
                     }
-                    else if (totalProximaCuota >= textboxdfv1)
+                    else if (totalProximaCuota >= saldoFavor)
                     {
-                        textbox2 = decimal.Round((totalProximaCuota - textbox5 - textboxdfv1) * ((decimal)formPowValTMOelt0), 2);
+                        moraProximaCuota = decimal.Round((totalProximaCuota - deudaMora - saldoFavor) * ((decimal)factorTMO), 2);
                     }
                     else
                     {
-                        textbox2 = decimal.Round((totalProximaCuota - textbox5) * ((decimal)formPowValTMOelt0), 2);
+                        moraProximaCuota = decimal.Round((totalProximaCuota - deudaMora) * ((decimal)factorTMO), 2);
                     }
 
 
-                    textbox3 = lCronicca.Where(m => m.FechaPago > dateSelected).Sum(m => decimal.Round(m.Capital, 2));
-                    formPowValTMItelt0 = Math.Pow((double)formPowValInt, fdias360) - 1;
-                    decimal Variablev2 = decimal.Round(textbox3 * ((decimal)formPowValTMItelt0), 2);
+                    capitalPorVencer = listaCronograma.Where(m => m.FechaPago > dateSelected).Sum(m => decimal.Round(m.Capital, 2));
+                    factorTMI = Math.Pow((double)formPowValInt, fdias360) - 1;
+                    decimal interesCapitalPorVencer = decimal.Round(capitalPorVencer * ((decimal)factorTMI), 2);
 
-                    if (Financiamiento.DeudaAtrasada - Financiamiento.Mora < 0 && textbox1 < (Financiamiento.DeudaAtrasada - Financiamiento.Mora) * -1)
+                    if (Financiamiento.DeudaAtrasada - Financiamiento.Mora < 0 && interesProximaCuota < (Financiamiento.DeudaAtrasada - Financiamiento.Mora) * -1)
                     {
-                        textbox1 = 0;
-                        if (totalProximaCuota >= textboxdfv1)
+                        interesProximaCuota = 0;
+                        if (totalProximaCuota >= saldoFavor)
                         {
-                            Variablev2 = Variablev2 - textboxdfv1 - Financiamiento.Mora - (textbox1 + textbox2);
+                            interesCapitalPorVencer = interesCapitalPorVencer - saldoFavor - Financiamiento.Mora - (interesProximaCuota + moraProximaCuota);
                         }
                         else
                         {
-                            Variablev2 = Variablev2 - Financiamiento.Mora - (textbox1 + textbox2);
+                            interesCapitalPorVencer = interesCapitalPorVencer - Financiamiento.Mora - (interesProximaCuota + moraProximaCuota);
                         }
 
                     }
@@ -519,18 +512,18 @@ namespace CalriMex.ViewModels
                     // When the credit exceeds the interest accrued on future capital plus default
                     // interest, the rest is taken off the remaining capital and the interest terms
                     // are cleared.
-                    if (textboxdfv2 > Variablev2 + textbox2)
+                    if (saldoFavorNeto > interesCapitalPorVencer + moraProximaCuota)
                     {
-                        textboxdfv2 = textboxdfv2 - (Variablev2 + textbox2);
-                        SaldoCapital = decimal.Round(textbox3 - textboxdfv2, 2).ToString("#,##0.00", System.Globalization.CultureInfo.InvariantCulture);
-                        textbox1 = 0;
-                        Variablev2 = 0;
-                        textbox2 = 0;
-                        textbox4 = 0;
+                        saldoFavorNeto = saldoFavorNeto - (interesCapitalPorVencer + moraProximaCuota);
+                        SaldoCapital = decimal.Round(capitalPorVencer - saldoFavorNeto, 2).ToString("#,##0.00", System.Globalization.CultureInfo.InvariantCulture);
+                        interesProximaCuota = 0;
+                        interesCapitalPorVencer = 0;
+                        moraProximaCuota = 0;
+                        interesHastaCuota = 0;
                     }
 
-                    Intereses = (decimal.Round(calculosResult.Intereses.Value + textbox1 + Variablev2 + textbox2, 2)).ToString("#,##0.00", System.Globalization.CultureInfo.InvariantCulture);
-                    Decimal d = (decimal.Round(Financiamiento.DeudaAtrasada - Financiamiento.Mora + textbox1 + textbox2, 2));
+                    Intereses = (decimal.Round(calculosResult.Intereses.Value + interesProximaCuota + interesCapitalPorVencer + moraProximaCuota, 2)).ToString("#,##0.00", System.Globalization.CultureInfo.InvariantCulture);
+                    Decimal d = (decimal.Round(Financiamiento.DeudaAtrasada - Financiamiento.Mora + interesProximaCuota + moraProximaCuota, 2));
 
                 }
 
