@@ -67,11 +67,11 @@ namespace CalriMex.ViewModels
                     SesionHelper.SetObject("IsLoggedIn", true);
                     Preferences.Set("UserId", us.IdUsuario);
                     Preferences.Set("CodigoCliente", us.V_CODIGO_CLIENTE);
-                    return 1;
+                    return Constantes.UsuarioActivo;
                 }
                 else
                 {
-                    return 2;
+                    return Constantes.UsuarioInactivo;
                 }
             }
             else if (response.StatusCode.Equals(HttpStatusCode.NotFound))
@@ -82,19 +82,19 @@ namespace CalriMex.ViewModels
                 Preferences.Set("CodigoCliente", ds.IdCliente);
                 SesionHelper.SetObject("CorreoValidar", Login.Email);
                 SesionHelper.SetObject("CodeValTime", DateTime.Now);
-                return 3;
+                return Constantes.UsuarioDispositivoNoEncontrado;
             }
             else if (response.StatusCode.Equals(HttpStatusCode.Unauthorized))
             {
-                return 4;
+                return Constantes.UsuarioNoEcontrado;
             }
             else if (response.StatusCode.Equals(HttpStatusCode.Conflict))
             {
-                return 5;
+                return Constantes.UsuarioBloqueado;
             }
             else
             {
-                return 4;
+                return Constantes.UsuarioNoEcontrado;
             }
         }
     }

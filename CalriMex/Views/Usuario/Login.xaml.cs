@@ -58,19 +58,19 @@ namespace CalriMex.Views.Usuario
                 //Se valida el inicio de sesión
                 int res = await loginViewModel.LoginUsuario();
                 ////Si el usuario no fue reconocido
-                if (res == 4)
+                if (res == Constantes.UsuarioNoEcontrado)
                 {
                     await PopupNavigation.Instance.PopAsync(true);
                     await this.DisplayAlert("Credenciales incorrectas", Helpers.Mensajes.EmailContraseñaInvalidos, "Ok");
                 }
                 //Si la cuenta está inactiva
-                else if (res == 2)
+                else if (res == Constantes.UsuarioInactivo)
                 {
                     await PopupNavigation.Instance.PopAsync(true);
                     await this.DisplayAlert("Atención", Helpers.Mensajes.CuentaInactiva, "Ok");
                 }
                 //Si el dispositivo no es reconocido
-                else if (res == 3)
+                else if (res == Constantes.UsuarioDispositivoNoEncontrado)
                 {
                     // On an unknown device the next page is pushed before the loading popup is
                     // removed, so the popup stays over the transition; the same order is used on
@@ -80,7 +80,7 @@ namespace CalriMex.Views.Usuario
 
                 }
                 //Si el usuario está bloqueado
-                else if(res == 5)
+                else if(res == Constantes.UsuarioBloqueado)
                 {
                     await PopupNavigation.Instance.PopAsync(true);
                     await this.DisplayAlert("Atención", Mensajes.UsuarioBloqueado, "Ok");
