@@ -81,8 +81,7 @@ namespace CalriMex.ViewModels
             
             CargarEstadoCuenta();
 
-            var meses = Utilitario.listarMeses();
-            ListaMeses = meses;
+            ListaMeses = Utilitario.listarMeses();
 
             this.GoToSeleccionAnio = new Command(this.SeleccionoAnio);
         }
